@@ -1,0 +1,8 @@
+namespace Installer_form_application.ButtonsTypes
+{
+    public enum BackBtnType
+    {
+        None,
+        Back
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Installer_form_application.Common
+{
+    [Serializable]
+    public enum ExtractType
+    {
+        None,
+        Dashboard,
+        SQLsafe
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Installer_form_application.Common
+{
+    [Serializable]
+    public enum SecurityModel
+    {
+        Integrated,
+        User
+    }
+}

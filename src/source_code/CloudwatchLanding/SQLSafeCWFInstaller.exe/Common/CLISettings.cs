@@ -1,0 +1,11 @@
+using ExtractType = Melretro.InstallerService.Common.ExtractType;
+
+namespace Installer_form_application.Common
+{
+    public class CLISettings
+    {
+        public string Action;
+        public ExtractType ExtractType;
+        public string Path;
+    }
+}
