@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using Melretro.SQLsafe.Setup.InstallationLibraries;
-using Core.Logging.Loggers;
 using Microsoft.Win32;
-using CWFInstallerService.Models;
-using Installer_form_application.Models;
 using System.ComponentModel.Design;
 
 namespace Installer_form_application.Helpers

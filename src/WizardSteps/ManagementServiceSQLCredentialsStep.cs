@@ -9,7 +9,7 @@ using Installer_form_application.Common;
 
 namespace Installer_form_application.WizardSteps
 {
-    public class ManagementServiceSQLCredentialsStep : Installer_form_application.CustomControls.BaseStep
+    public class ManagementServiceSQLCredentialsStep : Installer_form_application.WizardSteps.BaseStep
     {
         private IContainer components;
         private CheckBox checkBoxSQLAuth;
@@ -30,7 +30,7 @@ namespace Installer_form_application.WizardSteps
         {
             InitializeComponent();
             this.Name = "ManagementServiceSQLCredentialsStep";
-            this.Text = Installer_form_application.Common.Constants.SQLsafeSetup;
+            this.Text = Installer_form_application.Constants.SQLsafeSetup;
             SetLblHead("Management Service SQL Server Authentication");
         }
 

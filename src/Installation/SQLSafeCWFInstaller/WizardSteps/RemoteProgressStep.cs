@@ -21,7 +21,7 @@ using Microsoft.Win32;
 
 using PluginCommon;
 
-using Constants = Installer_form_application.Common.Constants;
+using Constants = Installer_form_application.Constants;
 
 namespace Installer_form_application.WizardSteps
 {

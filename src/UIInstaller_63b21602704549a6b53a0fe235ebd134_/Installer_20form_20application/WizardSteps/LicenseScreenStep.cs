@@ -39,7 +39,7 @@ namespace Installer_form_application.WizardSteps
         {
             InitializeComponent();
             this.Name = "LicenseScreenStep";
-            this.Text = Installer_form_application.Common.Constants.SQLsafeSetup;
+            this.Text = Installer_form_application.Constants.SQLsafeSetup;
             this.licenseData = licenseData;
         }
 

@@ -1,4 +1,3 @@
-using SQLsafe.CWIX;
 
 namespace Installer_form_application
 {

@@ -95,7 +95,7 @@ namespace Installer_form_application.WizardSteps
     public override void BackButtonClicked()
     {
       this.checkBoxCustomTnC.Checked = this.pictureCustomTnCChecked.Visible = false;
-      this.properties.AGREETOLICENSE = false;
+      properties.AGREETOLICENSE = false;
       base.BackButtonClicked();
     }
 
@@ -141,7 +141,7 @@ namespace Installer_form_application.WizardSteps
 
     private void InstallCustomSetupStep_Load(object sender, EventArgs e)
     {
-      this.checkBoxCustomTnC.Checked = this.properties.AGREETOLICENSE;
+      this.checkBoxCustomTnC.Checked = properties.AGREETOLICENSE;
       this.SendCanGoNext(this.checkBoxCustomTnC.Checked);
       this.checkBox_Dashboard.Enabled = !this._dashBordInstalled;
       this.lblDashboard.Enabled = !this._dashBordInstalled;
@@ -279,7 +279,7 @@ namespace Installer_form_application.WizardSteps
 
     public override void NextButtonClicked()
     {
-      this.properties.installSettings = new InstallSettings(false, true, this.installDashboard, this.installAgent, this.installBackup, this.installMgmt, this.properties.installSettings.NoValidationRequired);
+      properties.installSettings = new InstallSettings(false, true, this.installDashboard, this.installAgent, this.installBackup, this.installMgmt, properties.installSettings.NoValidationRequired);
       this.SendNextStep(this._nextStep);
     }
 

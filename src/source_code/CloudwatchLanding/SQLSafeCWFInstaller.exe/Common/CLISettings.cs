@@ -1,4 +1,4 @@
-using ExtractType = Melretro.InstallerService.Common.ExtractType;
+using ExtractType = Installer_form_application.Common.ExtractType;
 
 namespace Installer_form_application.Common
 {

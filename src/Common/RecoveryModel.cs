@@ -1,0 +1,9 @@
+namespace Installer_form_application.Common
+{
+    public enum RecoveryModel
+    {
+        Simple,
+        Full,
+        BulkLogged
+    }
+}

@@ -1,0 +1,7 @@
+namespace Installer_form_application.WizardSteps
+{
+    // PLACEHOLDER: to be written (configuration screens issue).
+    public class ServiceAccountStep : BaseStep
+    {
+    }
+}
