@@ -48,7 +48,7 @@ namespace Installer_form_application.Helpers
 
         public static void DeleteAllFiles()
         {
-            Delete(Constants.CurrentAssemblyLocation + @"\IderaDashboard.msi");
+            Delete(Constants.CurrentAssemblyLocation + @"\MelretroDashboard.msi");
             Delete(Constants.CurrentAssemblyLocation + @"\" + iderasqlsafeEXEname);
             Delete(Constants.CurrentAssemblyLocation + @"\" + SQLsafeBackupServiceMSIname);
             Delete(Constants.CurrentAssemblyLocation + @"\" + melretroSafeToSqlEXEname);

@@ -153,9 +153,9 @@ namespace Installer_form_application.WizardSteps
             LogOnServiceUtility logOnServiceUtility = new LogOnServiceUtility();
 
             logOnServiceUtility.CheckLogonRights(properties.DashboardOptions.IDSUsername);
-            string dashboardMsiFileLocation = Constants.CurrentAssemblyLocation + @"\IderaDashboard.msi";
+            string dashboardMsiFileLocation = Constants.CurrentAssemblyLocation + @"\MelretroDashboard.msi";
             string safeExeFileLocation =
-                Constants.CurrentAssemblyLocation + @"\Idera SQLsafe" + (Environment.Is64BitOperatingSystem ? " x64" : string.Empty) + ".exe";
+                Constants.CurrentAssemblyLocation + @"\Melretro SQLsafe" + (Environment.Is64BitOperatingSystem ? " x64" : string.Empty) + ".exe";
             string agentExeFileLocation =
                 Constants.CurrentAssemblyLocation + @"\SQLsafeBackupService" + (Environment.Is64BitOperatingSystem ? "-x64Installer" : "Installer") + ".exe";
 
@@ -460,6 +460,7 @@ namespace Installer_form_application.WizardSteps
             productArgs += sqlsafeArguments.ToString() + " /quiet\"";
             string installationFile = "Melretro SQLsafe" + (Environment.Is64BitOperatingSystem ? " x64" : string.Empty) + ".exe";
             this.executeExe(productArgs, installationFile);
+            LicenseHelper.AddLicenses(properties.SQLsafeOptions.newLicenses, properties.SQLsafeOptions.Repository.InstanceName);
         }
 
         private void installBackupAgent()
