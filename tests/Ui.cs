@@ -141,4 +141,36 @@ namespace Installer_form_application.Tests
             return Answering(action, form => ((Button)form.Controls.Find(buttonName, true).Single()).PerformClick());
         }
     }
+
+    /// <summary>
+    /// Hosts one step as InstallForm does and records what it sends: the step it goes to and whether Next is allowed.
+    /// </summary>
+    internal sealed class StepHost : IDisposable
+    {
+        public readonly Form Form = new Form { Width = 600, Height = 540 };
+        public readonly BaseStep Step;
+        public BaseStep NextStep;
+        public bool CanGoNext = true;
+
+        public StepHost(BaseStep step)
+        {
+            Step = step;
+            step.OnNextStep += next => NextStep = next;
+            step.CanGoNext += isCan => CanGoNext = isCan;
+            Form.Controls.Add(step);
+            Form.Show();
+            Ui.Pump();
+        }
+
+        /// <summary>Clicks Next as InstallForm does, answering any MessageBox with OK; returns the messages shown.</summary>
+        public List<string> Next()
+        {
+            return Ui.Dismissing(() => Step.NextButtonClicked());
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+        }
+    }
 }
