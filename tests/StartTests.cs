@@ -1,6 +1,6 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
-using Installer_form_application.Repository;
 using Installer_form_application.WizardSteps;
 using Xunit;
 
@@ -39,6 +39,64 @@ namespace Installer_form_application.Tests
             Ui.Click(step, "checkBoxCustomTnC");
 
             Assert.True(Ui.Find<Button>(form, "buttonNext").Enabled);
+        }
+
+        [Fact]
+        public void The_licence_link_opens_the_agreement()
+        {
+            InstallForm form = Start();
+            var link = Ui.Find<LinkLabel>(Ui.CurrentStep(form), "linkLabel3");
+
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Ui.Pump();
+
+            EnduserLicenseAgreement agreement = Application.OpenForms.OfType<EnduserLicenseAgreement>().Single();
+            Assert.Contains("MELRETRO Software License Agreement", Ui.Find<RichTextBox>(agreement, "richTextBoxLicense").Text);
+        }
+
+        [Fact]
+        public void Cancel_asks_and_confirmed_shows_the_interrupted_screen_naming_the_components()
+        {
+            InstallForm form = Start();
+            Ui.Click(Ui.CurrentStep(form), "checkBox_Backup");
+
+            var asked = Ui.Pressing("buttonNo", () => Ui.Click(form, "buttonCancel"));
+            Assert.Contains(Constants.ExitApplicationMessage, asked.Single());
+            Assert.IsType<InstallCustomSetupStep>(Ui.CurrentStep(form));
+
+            Ui.Pressing("buttonYes", () => Ui.Click(form, "buttonCancel"));
+            BaseStep step = Ui.CurrentStep(form);
+            Assert.IsType<InstallationCancelStep>(step);
+            Assert.Equal("The wizard was interrupted before SQL Safe Backup could be completely installed.",
+                Ui.Find<Label>(step, "lblInterrupted").Text);
+            Assert.Equal("Finish", Ui.Find<Button>(form, "buttonCancel").Text);
+        }
+
+        [Fact]
+        public void An_older_SQL_Safe_in_the_registry_is_to_be_upgraded()
+        {
+            Installed("{ef7b512b-5a1b-4574-9f0a-f0f76c7af954}", "Melretro SQLsafe (x64)", "9.0.0.10",
+                @"SOFTWARE\Melretro\SQLsafe\Management Service\CurrentVersion=9.0.0.10");
+
+            BaseStep step = Ui.CurrentStep(Start());
+
+            Assert.Equal(Constants.PreviousVersionOfSQLSafe, Ui.Find<LinkLabel>(step, "lblInstallSQLSafe").Text);
+            var backup = Ui.Find<CheckBox>(step, "checkBox_Backup");
+            Assert.True(backup.Checked);
+            Assert.False(backup.Enabled);
+            Assert.True(properties.SQLsafeOptions.IsUpgrade);
+        }
+
+        [Fact]
+        public void The_command_line_sets_no_validation_and_the_Dashboard_ports()
+        {
+            Program.ReadCommandLine(new[] { "-novalidation", "-dashboardWebAppPort", "8080", "-dashboardCollectionPort", "9393", "-dashboardWebAppSSLPort", "x" });
+
+            Assert.True(properties.installSettings.NoValidationRequired);
+            Assert.Equal(8080, properties.DashboardOptions.WebAppServicePort);
+            Assert.Equal(9393, properties.DashboardOptions.CoreServicesPort);
+            Assert.Equal(9291, properties.DashboardOptions.WebAppSSLPort);
         }
     }
 }
