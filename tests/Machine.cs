@@ -26,6 +26,9 @@ namespace Installer_form_application.Tests
             }
             Directory.CreateDirectory(@"C:\");
             typeof(properties).TypeInitializer.Invoke(null, null);
+            properties.IsDashboardInstalledLocally = false;
+            properties.installedRestServicePort = null;
+            properties.AGREETOLICENSE = false;
             InstallationCancelStep.InstallComponent = string.Empty;
         }
 

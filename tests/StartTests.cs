@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Installer_form_application.WizardSteps;
 using Xunit;
@@ -45,11 +44,8 @@ namespace Installer_form_application.Tests
         public void The_licence_link_opens_the_agreement()
         {
             InstallForm form = Start();
-            var link = Ui.Find<LinkLabel>(Ui.CurrentStep(form), "linkLabel3");
 
-            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
-            Ui.Pump();
+            Ui.ClickLink(Ui.CurrentStep(form), "linkLabel3");
 
             EnduserLicenseAgreement agreement = Application.OpenForms.OfType<EnduserLicenseAgreement>().Single();
             Assert.Contains("MELRETRO Software License Agreement", Ui.Find<RichTextBox>(agreement, "richTextBoxLicense").Text);

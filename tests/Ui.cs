@@ -31,6 +31,15 @@ namespace Installer_form_application.Tests
             Click(Find<Control>(parent, name));
         }
 
+        /// <summary>A click on a link label's link.</summary>
+        public static void ClickLink(Control parent, string name)
+        {
+            var link = Find<LinkLabel>(parent, name);
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Application.DoEvents();
+        }
+
         public static void Type(Control parent, string name, string text)
         {
             Find<Control>(parent, name).Text = text;

@@ -302,7 +302,7 @@ namespace Installer_form_application.WizardSteps
             this.label5.Name = "label5";
             this.label5.Size = new Size(35, 13);
             this.label5.TabIndex = 87;
-            this.label5.Text = "label5";
+            this.label5.Text = "";
             // 
             // LicenseScreenStep
             // 

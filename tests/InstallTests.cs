@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using CWFInstallerService;
+using Installer_form_application.Common;
+using Installer_form_application.Helpers;
+using Installer_form_application.WizardSteps;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Installer_form_application.Tests
+{
+    /// <summary>The setups the program carries, written out as the program does at start (run-tests.sh links to them).</summary>
+    public sealed class ExtractedSetups : IDisposable
+    {
+        public ExtractedSetups()
+        {
+            ExtractResourcesHelper.ExtractAllFiles();
+        }
+
+        public void Dispose()
+        {
+            ExtractResourcesHelper.DeleteAllFiles();
+        }
+    }
+
+    /// <summary>The install job (RemoteProgressStep) running the program's own setups.</summary>
+    public class InstallTests : Machine, IClassFixture<ExtractedSetups>, IClassFixture<DashboardServiceStandIn>
+    {
+        private const string Password = "Serv1ce!";
+        private readonly DashboardServiceStandIn dashboardService;
+
+        public InstallTests(DashboardServiceStandIn dashboardService)
+        {
+            this.dashboardService = dashboardService;
+            ServiceAccount(@"MELRETRO\svc-safe");
+            properties.SQLsafeOptions.Repository.InstanceName = properties.DashboardOptions.IDInstance = @"SQLSERVER01\PRODUCTION";
+            properties.DashboardOptions.CoreServicesPort = 9392;
+            properties.DashboardOptions.WebAppServicePort = 9390;
+            properties.DashboardOptions.WebAppMonitorPort = 9194;
+            properties.DashboardOptions.WebAppSSLPort = 9391;
+        }
+
+        private static void ServiceAccount(string account)
+        {
+            properties.DashboardOptions.IDSUsername = properties.SQLsafeOptions.BackupAgent.BAUsername =
+                properties.SQLsafeOptions.ManagementService.SPSUsername = account;
+            properties.DashboardOptions.IDSPassword = properties.SQLsafeOptions.BackupAgent.BAPassword =
+                properties.SQLsafeOptions.ManagementService.SPSPassword = Password;
+        }
+
+        /// <summary>Runs the install of the chosen components to its end; returns the step it goes on to.</summary>
+        private static BaseStep Install(bool dashboard, bool agent, bool sqlSafe)
+        {
+            properties.installSettings = new InstallSettings(false, true, dashboard, agent, sqlSafe, false, false);
+            using (var host = new StepHost(new RemoteProgressStep()))
+            {
+                Ui.Dismissing(() => Ui.WaitUntil(() => host.NextStep != null, 120));
+                return host.NextStep;
+            }
+        }
+
+        [Fact]
+        public void Backup_Agent_is_installed_with_its_service_account_and_the_ports_noted()
+        {
+            ServiceAccount(@"MELRETRO\svc-agent");
+
+            Assert.IsType<FinishStep>(Install(false, true, false));
+
+            Assert.Equal("True", SqlSafeHelper.getProductDetailsFromRegistry(new Dictionary<string, string>(), "SQLsafe")["BackupAgentInstalled"]);
+            Assert.Contains("MELRETRO\\svc-agent\tSeServiceLogonRight", File.ReadAllLines(Environment.GetEnvironmentVariable("LSA_RIGHTS_FILE")));
+            string firewall = File.ReadAllText("SQLSafe_FirewallConfigurationInformation.txt");
+            foreach (int port in new[] { 9392, 9390, 9194, 9391 })
+                Assert.Contains("|    " + port + "   |", firewall);
+        }
+
+        [Fact]
+        public void Dashboard_is_installed_with_its_ports_and_the_next_start_sees_it()
+        {
+            Assert.IsType<FinishStep>(Install(true, false, false));
+
+            Dictionary<string, string> dashboard = InstallationHelper.checkIfDashboardIsAlreadyInstalled();
+            Assert.Equal("true", dashboard["isInstalled"]);
+            Assert.Equal("4.6.0.9", dashboard["ProductVersion"]);
+            Assert.Equal(new[] { "9392", "9390", "9194", "9391" },
+                new[] { dashboard["CoreServicesPort"], dashboard["WebAppPort"], dashboard["WebAppMonitorPort"], dashboard["WebAppSSLPort"] });
+            var form = new InstallForm();
+            form.Show();
+            Ui.Pump();
+            BaseStep first = Ui.CurrentStep(form);
+            Assert.IsType<InstallCustomSetupStep>(first);
+            Assert.Equal(Constants.NewerVersionOfDashBorad, Ui.Find<LinkLabel>(first, "lblInstallationStatus").Text);
+        }
+
+        [Fact]
+        public void A_setup_that_refuses_shows_the_failure_and_records_nothing()
+        {
+            properties.SQLsafeOptions.BackupAgent.BAPassword = string.Empty;
+
+            BaseStep next = Install(false, false, true);
+
+            Assert.IsType<InstallationFailureStep>(next);
+            Assert.Equal("SQL Safe Installation Unsuccessfull.", Ui.Find<Label>(next, "lblError").Text);
+            Assert.Contains("SERVICE_PASSWORD_AGENT is missing", File.ReadAllText("installLogs_SQLsafe.log"));
+            using (RegistryKey uninstall = LocalMachine.OpenSubKey(UninstallKeyPath))
+                Assert.Empty(uninstall.GetSubKeyNames());
+            using (RegistryKey melretro = LocalMachine.OpenSubKey(@"SOFTWARE\Melretro"))
+                Assert.Null(melretro);
+        }
+
+        [Fact]
+        public void SQL_Safe_registers_with_a_remote_Dashboard()
+        {
+            properties.DashboardOptions.InstallLocal = false;
+            properties.DashboardOptions.RemoteHostname = "127.0.0.1";
+            properties.DashboardOptions.RemoteUsername = DashboardServiceStandIn.User;
+            properties.DashboardOptions.RemotePassword = DashboardServiceStandIn.Password;
+            properties.DashboardOptions.CoreServicesPort = dashboardService.Port;
+
+            Assert.IsType<FinishStep>(Install(false, false, true));
+
+            Assert.Contains("\"Name\": \"SQLSafe\"", File.ReadAllText(dashboardService.ProductsFile));
+        }
+    }
+}
