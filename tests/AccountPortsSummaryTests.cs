@@ -179,6 +179,19 @@ namespace Installer_form_application.Tests
             }
         }
 
+        [Fact]
+        public void Summary_of_a_Management_Console_install_names_SQL_Safe_and_the_Management_Service()
+        {
+            properties.installSettings = new InstallSettings(false, true, false, true, false, true, false);
+            properties.SQLsafeOptions.ManagementService.Location = "SAFESERVER";
+            using (var host = new StepHost(new SummaryStep()))
+            {
+                Assert.Equal(Constants.ReadySafe, Ui.Find<Label>(host.Step, "lblReady").Text);
+                Assert.Equal(Constants.InstallSafe, Ui.Find<Label>(host.Step, "lblOperations").Text);
+                Assert.Contains("SQL Safe Management Service: SAFESERVER", Ui.Find<TextBox>(host.Step, "txtSummary").Text);
+            }
+        }
+
         [Theory]
         [InlineData(true, false, false, Constants.SafeDashboardUpgrade)]
         [InlineData(true, false, true, Constants.UpgradeSafeDashboard)]

@@ -36,7 +36,7 @@ namespace Installer_form_application.WizardSteps
         private static string ReadyHeadline()
         {
             InstallSettings settings = properties.installSettings;
-            if (settings.InstallSQLsafe)
+            if (settings.InstallSQLsafe || settings.InstallManagementConsole)
                 return Constants.ReadySafe;
             if (settings.InstallDashboard && settings.InstallBackupAgent)
                 return Constants.ReadyDashboardAgent;
@@ -50,19 +50,20 @@ namespace Installer_form_application.WizardSteps
         private static string Operations()
         {
             InstallSettings settings = properties.installSettings;
+            bool safe = settings.InstallSQLsafe || settings.InstallManagementConsole;
             bool safeUpgrade = properties.SQLsafeOptions.IsUpgrade;
             if (settings.InstallDashboard && properties.DashboardOptions.upgrading)
             {
                 string installed = InstallationHelper.checkIfDashboardIsAlreadyInstalled()["ProductVersion"];
-                string operations = settings.InstallSQLsafe
+                string operations = safe
                     ? safeUpgrade ? Constants.UpgradeSafeDashboard : Constants.SafeDashboardUpgrade
                     : settings.InstallBackupAgent ? Constants.BackupAgentUpgradeDashboard : Constants.DashboardUpgrade;
                 return Constants.DashboardLabelVer + installed + Constants.OperationsLabel +
                        string.Format(operations, MsiHelper.MsiDashboardVersion);
             }
-            if (settings.InstallSQLsafe && settings.InstallDashboard)
+            if (safe && settings.InstallDashboard)
                 return safeUpgrade ? Constants.DashboardUpgradeSafe : Constants.SafeDashboard;
-            if (settings.InstallSQLsafe)
+            if (safe)
                 return safeUpgrade ? Constants.UpgradeSafe : Constants.InstallSafe;
             if (settings.InstallDashboard && settings.InstallBackupAgent)
                 return Constants.BackupAgentDashboard;
@@ -84,6 +85,8 @@ namespace Installer_form_application.WizardSteps
                 lines.Add("SQL Safe Backup folder: " + safe.InstallDirectory);
             if (settings.InstallDashboard)
                 lines.Add("MELRETRO Dashboard folder: " + dashboard.InstallDirectory);
+            if (settings.InstallManagementConsole)
+                lines.Add("SQL Safe Management Service: " + safe.ManagementService.Location);
             if (settings.InstallSQLsafe)
                 lines.Add("SQL Safe Backup repository: " + safe.Repository.InstanceName + ", database " + safe.Repository.DatabaseName);
             if (settings.InstallDashboard)
