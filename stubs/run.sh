@@ -2,8 +2,8 @@
 # Starts the installer on a stand-in Windows machine (test scaffolding, see ../shared/DESIGN.md): builds it and the
 # stand-ins (incrementally); keeps the machine's state (Mono registry, account rights, SQL Server data, the Dashboard's products)
 # in MACHINE_DIR (default <repo>/.machine); starts the Dashboard REST stand-in (DASHBOARD_PORT, DASHBOARD_USER,
-# DASHBOARD_PASSWORD) and the SQL Server stand-in (SQLSERVER_PORT); runs the program from its folder with msiexec on
-# PATH, the "C:\" drive, "<bin>\" and links to the setups it extracts; stops the stand-ins when it exits.
+# DASHBOARD_PASSWORD) and the SQL Server stand-in (SQLSERVER_PORT); runs the program from its folder on the stand-in
+# Windows host (stubs/windows-host.sh); stops the stand-ins when it exits.
 # Arguments go to the program (-novalidation, -dashboardCollectionPort N, ...). Without DISPLAY it runs under xvfb-run.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
@@ -13,14 +13,7 @@ for project in SQLSafeCWFInstaller stubs/SqlServer/SqlServerStandIn stubs/Dashbo
     dotnet build "$root/$project.csproj" -nologo -v q >/dev/null
 done
 
-export MONO_REGISTRY_PATH="$machine/registry"
-export LSA_RIGHTS_FILE="$machine/lsa_rights.txt"
-export PATH="$root/stubs/Setups:$PATH"
-mkdir -p "$MONO_REGISTRY_PATH/LocalMachine/software/microsoft/windows/currentversion/uninstall" "$bin/C:\\"
-ln -sfn "$bin" "$bin\\"
-for setup in MelretroDashboard.msi "Melretro SQLsafe x64.exe" SQLsafeBackupService-x64Installer.exe; do
-    ln -sfn "../$(basename "$bin")\\$setup" "$bin/$setup"
-done
+source "$root/stubs/windows-host.sh" "$machine" "$bin"
 
 pids=()
 trap '[ ${#pids[@]} -eq 0 ] || kill "${pids[@]}" 2>/dev/null || true' EXIT

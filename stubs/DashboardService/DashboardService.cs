@@ -15,20 +15,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Newtonsoft.Json;
+using PluginCommon;
 
 namespace DashboardService
 {
-    /// <summary>A product registered with the Dashboard (PluginCommon.Product's fields).</summary>
-    public class Product
-    {
-        public int Id { get; set; }
-        public string Name { get; set; }
-        public string Instance { get; set; }
-        public string Version { get; set; }
-        public string Location { get; set; }
-        public int Port { get; set; }
-    }
-
     public static class Program
     {
         private static string user, password, version = "4.6.0.9", productsFile;
