@@ -42,12 +42,12 @@ namespace Installer_form_application.Tests
             properties.DashboardOptions.WebAppSSLPort = 9391;
         }
 
-        private static void ServiceAccount(string account)
+        private static void ServiceAccount(string account, string password = Password)
         {
             properties.DashboardOptions.IDSUsername = properties.SQLsafeOptions.BackupAgent.BAUsername =
                 properties.SQLsafeOptions.ManagementService.SPSUsername = account;
             properties.DashboardOptions.IDSPassword = properties.SQLsafeOptions.BackupAgent.BAPassword =
-                properties.SQLsafeOptions.ManagementService.SPSPassword = Password;
+                properties.SQLsafeOptions.ManagementService.SPSPassword = password;
         }
 
         /// <summary>Runs the install of the chosen components to its end; returns the step it goes on to.</summary>
@@ -59,6 +59,21 @@ namespace Installer_form_application.Tests
                 Ui.Dismissing(() => Ui.WaitUntil(() => host.NextStep != null, 120));
                 return host.NextStep;
             }
+        }
+
+        [Fact]
+        public void A_full_install_installs_SQL_Safe_and_the_Dashboard_and_registers_SQL_Safe_with_it()
+        {
+            ServiceAccount(DashboardServiceStandIn.User, DashboardServiceStandIn.Password);
+            properties.DashboardOptions.CoreServicesPort = dashboardService.Port;
+
+            BaseStep finish = Install(true, false, true);
+
+            Assert.IsType<FinishStep>(finish);
+            Assert.Equal(Constants.FinishFullInstallHeading, Ui.Find<Label>(finish, "lblFinish").Text);
+            Assert.True(SqlSafeHelper.CheckSafeInstallation());
+            Assert.True(SqlSafeHelper.CheckDashboardInstallation());
+            Assert.Contains("\"Instance\": \"" + properties.DashboardOptions.DisplayName + "\"", File.ReadAllText(dashboardService.ProductsFile));
         }
 
         [Fact]
@@ -109,18 +124,25 @@ namespace Installer_form_application.Tests
                 Assert.Null(melretro);
         }
 
-        [Fact]
-        public void SQL_Safe_registers_with_a_remote_Dashboard()
+        [Theory]
+        [InlineData(DashboardServiceStandIn.Password, typeof(FinishStep))]
+        [InlineData("wrong", typeof(InstallationFailureStep))]
+        public void SQL_Safe_registers_with_a_remote_Dashboard_that_accepts_the_account(string password, Type next)
         {
             properties.DashboardOptions.InstallLocal = false;
             properties.DashboardOptions.RemoteHostname = "127.0.0.1";
             properties.DashboardOptions.RemoteUsername = DashboardServiceStandIn.User;
-            properties.DashboardOptions.RemotePassword = DashboardServiceStandIn.Password;
+            properties.DashboardOptions.RemotePassword = password;
+            properties.DashboardOptions.DisplayName = "REMOTE-" + password;
             properties.DashboardOptions.CoreServicesPort = dashboardService.Port;
 
-            Assert.IsType<FinishStep>(Install(false, false, true));
+            BaseStep step = Install(false, false, true);
 
-            Assert.Contains("\"Name\": \"SQLSafe\"", File.ReadAllText(dashboardService.ProductsFile));
+            Assert.IsType(next, step);
+            string products = dashboardService.ProductsFile;
+            Assert.Equal(next == typeof(FinishStep), File.Exists(products) && File.ReadAllText(products).Contains("REMOTE-" + password));
+            if (next == typeof(InstallationFailureStep))
+                Assert.Equal(Constants.RegistrationFailed, Ui.Find<Label>(step, "lblError").Text);
         }
     }
 }

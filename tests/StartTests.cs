@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Installer_form_application.Helpers;
 using Installer_form_application.WizardSteps;
 using Xunit;
 
@@ -82,6 +85,38 @@ namespace Installer_form_application.Tests
             Assert.True(backup.Checked);
             Assert.False(backup.Enabled);
             Assert.True(properties.SQLsafeOptions.IsUpgrade);
+        }
+
+        [Theory]
+        [InlineData("checkBox_Backup", typeof(DashboardCredentialsStep), null)]
+        [InlineData("checkBox_Backup checkBox_Dashboard", typeof(DescriptionStep), typeof(RepositoryDetailsStep))]
+        [InlineData("checkBox_Dashboard", typeof(DescriptionStep), typeof(RepositoryDetailsStep))]
+        [InlineData("checkBox_ManagementConsole", typeof(DescriptionStep), typeof(ManagementServiceLocationStep))]
+        [InlineData("checkBox_AgentCpomponents", typeof(DescriptionStep), typeof(ServiceAccountStep))]
+        public void The_components_chosen_lead_to_their_screens(string components, Type first, Type second)
+        {
+            InstallForm form = Start();
+            foreach (string component in components.Split(' '))
+                Ui.Click(Ui.CurrentStep(form), component);
+            Ui.Click(Ui.CurrentStep(form), "checkBoxCustomTnC");
+
+            Ui.Next(form);
+            Assert.IsType(first, Ui.CurrentStep(form));
+            if (second == null)
+                return;
+            Assert.Empty(Ui.Dismissing(() => Ui.Next(form)));
+            Assert.IsType(second, Ui.CurrentStep(form));
+        }
+
+        [Fact]
+        public void The_start_writes_out_the_setups_it_carries_and_the_end_removes_them()
+        {
+            string[] setups = { "MelretroDashboard.msi", ExtractResourcesHelper.iderasqlsafeEXEname, ExtractResourcesHelper.SQLsafeBackupServiceMSIname };
+
+            ExtractResourcesHelper.ExtractAllFiles();
+            Assert.All(setups, setup => Assert.True(File.Exists(Constants.CurrentAssemblyLocation + @"\" + setup)));
+            ExtractResourcesHelper.DeleteAllFiles();
+            Assert.All(setups, setup => Assert.False(File.Exists(Constants.CurrentAssemblyLocation + @"\" + setup)));
         }
 
         [Fact]
