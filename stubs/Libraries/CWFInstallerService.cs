@@ -34,7 +34,7 @@ namespace CWFInstallerService
     public static class Validator
     {
         /// <summary>Free space that an install needs on its drive.</summary>
-        public const long RequiredFreeBytes = 200L * 1024 * 1024;
+        private const long RequiredFreeBytes = 200L * 1024 * 1024;
 
         private static readonly Regex WindowsPath = new Regex(@"^[A-Za-z]:\\([^<>:""/|?*\x00-\x1F]*)$");
 
@@ -113,10 +113,10 @@ namespace CWFInstallerService
 
     public static class InstallationHelper
     {
-        public const string UninstallKeyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
-        public const string DashboardDisplayName = "Melretro Dashboard";
-        public const string DashboardKeyPath = @"SOFTWARE\Melretro\CWF";
-        public const string DashboardMsiName = "MelretroDashboard.msi";
+        private const string UninstallKeyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+        private const string DashboardDisplayName = "Melretro Dashboard";
+        private const string DashboardKeyPath = @"SOFTWARE\Melretro\CWF";
+        private const string DashboardMsiName = "MelretroDashboard.msi";
 
         private static RegistryKey LocalMachine
         {

@@ -63,7 +63,7 @@ namespace Melretro.SQLsafe.CWFPlugin.Common
 {
     public class InstanceRegistrationHelper
     {
-        public const string ProductsPath = "/Products";
+        private const string ProductsPath = "/Products";
 
         private readonly CwfPluginInfo info;
 

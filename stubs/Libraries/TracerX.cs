@@ -15,7 +15,7 @@ namespace TracerX
         }
 
         /// <summary>The log file: TRACERX_LOG_FILE, else SQLSafeCWFInstaller.log beside the program.</summary>
-        public static string LogFile
+        private static string LogFile
         {
             get
             {

@@ -22,11 +22,6 @@ namespace Microsoft.Deployment.WindowsInstaller
             get { return fields[field - 1]; }
         }
 
-        public int FieldCount
-        {
-            get { return fields.Length; }
-        }
-
         public void Dispose()
         {
         }
