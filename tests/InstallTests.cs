@@ -124,6 +124,31 @@ namespace Installer_form_application.Tests
                 Assert.Null(melretro);
         }
 
+        [Fact]
+        public void A_Dashboard_that_refuses_fails_the_install_beside_the_Backup_Agent()
+        {
+            properties.DashboardOptions.IDSPassword = string.Empty;
+
+            BaseStep next = Install(true, true, false);
+
+            Assert.IsType<InstallationFailureStep>(next);
+            Assert.Equal("Melretro Dashboard installation Unsuccessfull", Ui.Find<Label>(next, "lblError").Text);
+            Assert.False(SqlSafeHelper.CheckDashboardInstallation());
+        }
+
+        [Fact]
+        public void Licence_keys_that_cannot_be_added_to_the_repository_are_reported()
+        {
+            properties.SQLsafeOptions.Repository.InstanceName = "127.0.0.1,1";
+            properties.SQLsafeOptions.newLicenses = new List<string> { "AAAA-BBBB-CCCC-DDDD" };
+            properties.installSettings = new InstallSettings(false, true, false, false, true, false, false);
+            List<string> shown;
+            using (var host = new StepHost(new RemoteProgressStep()))
+                shown = Ui.Dismissing(() => Ui.WaitUntil(() => host.NextStep != null, 120));
+
+            Assert.Contains(shown, text => text.Contains("Failed to add the license keys to the SQL Safe repository"));
+        }
+
         [Theory]
         [InlineData(DashboardServiceStandIn.Password, typeof(FinishStep))]
         [InlineData("wrong", typeof(InstallationFailureStep))]

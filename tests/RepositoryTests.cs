@@ -162,7 +162,7 @@ namespace Installer_form_application.Tests
         }
     }
 
-    /// <summary>ExtendedStoredProceduresStep, ManagementServiceAuthStep and ManagementServiceLocationStep.</summary>
+    /// <summary>ExtendedStoredProceduresStep, ManagementServiceAuthStep, ManagementServiceSQLCredentialsStep and ManagementServiceLocationStep.</summary>
     public class ServiceStepsTests : Machine
     {
         [Fact]
@@ -208,6 +208,16 @@ namespace Installer_form_application.Tests
             Assert.False(properties.SQLsafeOptions.ManagementService.SQLAuth);
             host.Next();
             Assert.IsType<SummaryStep>(host.NextStep);
+        }
+
+        [Fact]
+        public void Management_service_SQL_credentials_Change_follows_the_SQL_authentication_tick()
+        {
+            var host = new StepHost(new ManagementServiceSQLCredentialsStep());
+            Ui.Click(host.Step, "checkBoxSQLAuth");
+            Assert.True(Ui.Find<Control>(host.Step, "buttonChange").Enabled);
+            Ui.Click(host.Step, "checkBoxSQLAuth");
+            Assert.False(Ui.Find<Control>(host.Step, "buttonChange").Enabled);
         }
 
         [Fact]

@@ -65,6 +65,7 @@ namespace Installer_form_application.WizardSteps
         {
             if (checkBoxSQLAuth.Checked)
             {
+                buttonChange.Enabled = true;
             }
             else buttonChange.Enabled = false;
 

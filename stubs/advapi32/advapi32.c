@@ -127,10 +127,6 @@ int LookupAccountName(const char *system_name, const char *account, void *sid, i
 
 int IsValidSid(const void *sid) { return sid_name(sid) != NULL; }
 
-/* The C# caller allocated the SID with Marshal.AllocHGlobal (and never frees it itself); freeing
- * it here would assume an allocator we do not own, so this does nothing. Windows returns NULL. */
-void FreeSid(void *sid) { (void)sid; }
-
 uint32_t LsaOpenPolicy(void *system_name, void *object_attributes, int32_t desired_access, void **policy)
 {
     (void)system_name; (void)object_attributes; (void)desired_access;
@@ -141,9 +137,9 @@ uint32_t LsaOpenPolicy(void *system_name, void *object_attributes, int32_t desir
 
 int64_t LsaClose(void *policy) { (void)policy; return STATUS_SUCCESS; }
 
-int64_t LsaNtStatusToWinError(int64_t status)
+uint32_t LsaNtStatusToWinError(uint32_t status)
 {
-    switch ((uint32_t)status) {   /* the C# side passes a zero-extended uint */
+    switch (status) {
     case STATUS_SUCCESS:               return 0;
     case STATUS_OBJECT_NAME_NOT_FOUND: return 2;   /* ERROR_FILE_NOT_FOUND */
     case STATUS_ACCESS_DENIED:         return 5;   /* ERROR_ACCESS_DENIED */
@@ -198,11 +194,11 @@ uint32_t LsaEnumerateAccountRights(void *policy, void *sid, LSA_UNICODE_STRING *
 }
 
 /* Rights arrive as UTF-16 (Marshal.StringToHGlobalUni) with Length in bytes. */
-int64_t LsaAddAccountRights(void *policy, void *sid, const LSA_UNICODE_STRING *rights, int64_t count)
+uint32_t LsaAddAccountRights(void *policy, void *sid, const LSA_UNICODE_STRING *rights, uint32_t count)
 {
     const char *name = sid_name(sid);
-    if (!policy || !name || count < 0 || (count > 0 && !rights)) return STATUS_INVALID_PARAMETER;
-    for (int64_t i = 0; i < count; i++) {
+    if (!policy || !name || (count > 0 && !rights)) return STATUS_INVALID_PARAMETER;
+    for (uint32_t i = 0; i < count; i++) {
         char right[512];
         if (!rights[i].Buffer || !utf16_to_utf8(rights[i].Buffer, rights[i].Length / 2, right, sizeof right)
             || !*right || strpbrk(right, "\t\r\n"))

@@ -697,7 +697,7 @@ namespace Installer_form_application.WizardSteps
                             error = "Melretro Dashboard installation Unsuccessfull";
                         }
                     }
-                    if (properties.installSettings.InstallBackupAgent)
+                    else if (properties.installSettings.InstallBackupAgent)
                     {
                         e.Result = true;
                     }

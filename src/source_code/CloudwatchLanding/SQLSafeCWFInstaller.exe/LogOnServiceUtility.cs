@@ -42,14 +42,14 @@ namespace Installer_form_application
         //This method is used to Add \ Assign  one or privileges(rights) to/on a specified Account
 
         [DllImport("advapi32.dll", SetLastError = true, PreserveSig = true)]
-        private static extern long
+        private static extern UInt32
              LsaAddAccountRights(
              IntPtr PolicyHandle,    // An open policy handle.
              IntPtr pSID,            // The target SID.
              LSA_UNICODE_STRING[] UserRights,    // The LSA_UNICODE_STRING array using which you can specify mutiple privileges
-             long CountOfRights    // Count of Rightes
+             UInt32 CountOfRights    // Count of Rightes
              );
-        //This would free the unmanaged memory associated with the SID that we had grabbed
+        //This would free a SID that Windows allocated; the SID we grab here is in Marshal.AllocHGlobal memory
         [DllImport("advapi32.dll")]
         public static extern void FreeSid(IntPtr pSid);
         //This method basically retrieves the SID structure for the account that we pass
@@ -75,9 +75,9 @@ namespace Installer_form_application
         private static extern int GetLastError();
 
         [DllImport("advapi32.dll")]
-        private static extern long
+        private static extern UInt32
             LsaNtStatusToWinError(
-            long status);
+            UInt32 status);
         [DllImport("advapi32.dll", SetLastError = true, PreserveSig = true)]
         private static extern UInt32 LsaEnumerateAccountRights(
         IntPtr PolicyHandle,
@@ -165,7 +165,7 @@ namespace Installer_form_application
             }
 
             // Free memory allocated for the SID
-            FreeSid(sid);
+            Marshal.FreeHGlobal(sid);
             return lstRights;
         }
 
@@ -214,13 +214,13 @@ namespace Installer_form_application
                     userRights[0].Length = (UInt16)(privilegeName.Length * UnicodeEncoding.CharSize);
                     userRights[0].MaximumLength = (UInt16)((privilegeName.Length + 1) * UnicodeEncoding.CharSize);
 
-                    long res = LsaAddAccountRights(policyHandle, sid, userRights, 1);
+                    uint res = LsaAddAccountRights(policyHandle, sid, userRights, 1);
                     retVal = LsaNtStatusToWinError(res);
 
                     LsaClose(policyHandle);
                 }
                 // Free memory allocated for the SID
-                FreeSid(sid);
+                Marshal.FreeHGlobal(sid);
 
             }
 

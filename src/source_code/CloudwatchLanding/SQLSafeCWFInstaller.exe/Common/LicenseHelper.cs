@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Windows.Forms;
 using Melretro.SQLsafe.Shared;
 using Melretro.SQLsafe.Shared.Licensing;
 using properties = Installer_form_application.properties;
@@ -17,6 +18,8 @@ namespace Installer_form_application.Common
 
     public class LicenseHelper
     {
+        private static readonly TracerX.Logger Log = TracerX.Logger.GetLogger("LicenseHelper");
+
         public static List<string> GetCentralizedLicences(SqlConnection conn)
         {
             List<string> licenses = new List<string>();
@@ -215,8 +218,11 @@ namespace Installer_form_application.Common
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Log.Error("LicenseHelper.AddLicenses() : Exception : " + ex.Message);
+                    MessageBox.Show("Failed to add the license keys to the SQL Safe repository: " + ex.Message,
+                        "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
