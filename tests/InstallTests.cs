@@ -50,13 +50,17 @@ namespace Installer_form_application.Tests
                 properties.SQLsafeOptions.ManagementService.SPSPassword = password;
         }
 
-        /// <summary>Runs the install of the chosen components to its end; returns the step it goes on to.</summary>
-        private static BaseStep Install(bool dashboard, bool agent, bool sqlSafe)
+        /// <summary>
+        /// Runs the install of the chosen components to its end; returns the step it goes on to.
+        /// The texts of the messages shown meanwhile are added to shown, when given.
+        /// </summary>
+        private static BaseStep Install(bool dashboard, bool agent, bool sqlSafe, List<string> shown = null)
         {
             properties.installSettings = new InstallSettings(false, true, dashboard, agent, sqlSafe, false, false);
             using (var host = new StepHost(new RemoteProgressStep()))
             {
-                Ui.Dismissing(() => Ui.WaitUntil(() => host.NextStep != null, 120));
+                List<string> messages = Ui.Dismissing(() => Ui.WaitUntil(() => host.NextStep != null, 120));
+                shown?.AddRange(messages);
                 return host.NextStep;
             }
         }
@@ -141,10 +145,9 @@ namespace Installer_form_application.Tests
         {
             properties.SQLsafeOptions.Repository.InstanceName = "127.0.0.1,1";
             properties.SQLsafeOptions.newLicenses = new List<string> { "AAAA-BBBB-CCCC-DDDD" };
-            properties.installSettings = new InstallSettings(false, true, false, false, true, false, false);
-            List<string> shown;
-            using (var host = new StepHost(new RemoteProgressStep()))
-                shown = Ui.Dismissing(() => Ui.WaitUntil(() => host.NextStep != null, 120));
+            var shown = new List<string>();
+
+            Install(false, false, true, shown);
 
             Assert.Contains(shown, text => text.Contains("Failed to add the license keys to the SQL Safe repository"));
         }
