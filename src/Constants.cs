@@ -1,17 +1,13 @@
-using Melretro.SQLsafe.Shared;
-using System;
-using System.Linq;
 using System.IO;
 using System.Reflection;
-using TracerX;
 
 namespace Installer_form_application
 {
     public static class Constants
     {
-        internal static readonly string CurrentAssemblyLocation = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+        internal static readonly string CurrentAssemblyLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         internal static readonly string MelretroSqlSafe_Temp = "iderasqlsafe_temp";
-        internal static readonly string TempAssemblyLocation = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" +MelretroSqlSafe_Temp +"\\";
+        internal static readonly string TempAssemblyLocation = CurrentAssemblyLocation + "\\" + MelretroSqlSafe_Temp + "\\";
         public const string ProductName = "SQLSafe";
         public const string InstallationCommandArgs = "/v" + "\"CWF_PORT={0} CWF_HOSTNAME=" + "\"" + "{1}" + "\"" + " CWF_SERVICE_USER_NAME=" + "\"" + "{2}" + "\"" + " CWF_SERVICE_PASSWORD=" + "\"" +"{3}" + "\"";
         public static string SQLsafeSetup = "MELRETRO SQLsafe Setup";

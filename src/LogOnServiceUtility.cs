@@ -62,8 +62,8 @@ namespace Installer_form_application
             StringBuilder domainName, ref int cbdomainLength, ref int use);
 
         [DllImport("advapi32.dll")]
-        private static extern System.Boolean IsValidSid(
-        [In] System.IntPtr pSid
+        private static extern bool IsValidSid(
+        [In] IntPtr pSid
         );
 
         [DllImport("advapi32.dll")]
@@ -105,19 +105,19 @@ namespace Installer_form_application
 
             IntPtr sid = IntPtr.Zero;
             int sidSize = 0;
-            StringBuilder umDomainNameSB = new StringBuilder();
-            int umDomainNameSBSize = 0;
-            int sendAnyhowFixedToZero = 0;
+            StringBuilder domainName = new StringBuilder();
+            int domainNameSize = 0;
+            int sidNameUse = 0;
 
             // Change display name to account SID
-            LookupAccountName(string.Empty, accountName, sid, ref sidSize, umDomainNameSB, ref umDomainNameSBSize, ref sendAnyhowFixedToZero);
-            umDomainNameSB = new StringBuilder(umDomainNameSBSize);
+            LookupAccountName(string.Empty, accountName, sid, ref sidSize, domainName, ref domainNameSize, ref sidNameUse);
+            domainName = new StringBuilder(domainNameSize);
             sid = Marshal.AllocHGlobal(sidSize);
-            if (!LookupAccountName(string.Empty, accountName, sid, ref sidSize, umDomainNameSB, ref umDomainNameSBSize, ref sendAnyhowFixedToZero))
+            if (!LookupAccountName(string.Empty, accountName, sid, ref sidSize, domainName, ref domainNameSize, ref sidNameUse))
             {
                 retVal = GetLastError();
                 accLogonRightsErrMsg = "LookupAccountName failed: " + retVal;
-                throw new System.ComponentModel.Win32Exception((int)retVal, accLogonRightsErrMsg);
+                throw new Win32Exception((int)retVal, accLogonRightsErrMsg);
             }
             LSA_UNICODE_STRING systemName = new LSA_UNICODE_STRING();
             IntPtr policyHandle = IntPtr.Zero;
@@ -131,7 +131,7 @@ namespace Installer_form_application
             if (retVal != 0)
             {
                 accLogonRightsErrMsg = string.Format("OpenPolicy failed: {0}.", retVal);
-                throw new System.ComponentModel.Win32Exception((int)retVal, accLogonRightsErrMsg);
+                throw new Win32Exception((int)retVal, accLogonRightsErrMsg);
             }
             try
             {
@@ -151,7 +151,7 @@ namespace Installer_form_application
 
                 for (int i = 0; i < count; i++)
                 {
-                    LSA_UNICODE_STRING nativeAccountRight = (LSA_UNICODE_STRING)Marshal.PtrToStructure(new IntPtr((long)bufferLong), 
+                    LSA_UNICODE_STRING nativeAccountRight = (LSA_UNICODE_STRING)Marshal.PtrToStructure(new IntPtr(bufferLong), 
                         typeof(LSA_UNICODE_STRING));
                     string accountRight = Marshal.PtrToStringAuto(nativeAccountRight.Buffer);
                     lstRights.Add(accountRight);
@@ -175,15 +175,15 @@ namespace Installer_form_application
             long retVal = 0;
             IntPtr sid = IntPtr.Zero;
             int sidSize = 0;
-            StringBuilder umDomainNameSB = new StringBuilder();
-            int umDomainNameSBSize = 0;
-            int sendAnyhowFixedToZero = 0;
+            StringBuilder domainName = new StringBuilder();
+            int domainNameSize = 0;
+            int sidNameUse = 0;
 
             // Change display name to account SID
-            LookupAccountName(string.Empty, accountName, sid, ref sidSize, umDomainNameSB, ref umDomainNameSBSize, ref sendAnyhowFixedToZero);
-            umDomainNameSB = new StringBuilder(umDomainNameSBSize);
+            LookupAccountName(string.Empty, accountName, sid, ref sidSize, domainName, ref domainNameSize, ref sidNameUse);
+            domainName = new StringBuilder(domainNameSize);
             sid = Marshal.AllocHGlobal(sidSize);
-            var result = LookupAccountName(string.Empty, accountName, sid, ref sidSize, umDomainNameSB, ref umDomainNameSBSize, ref sendAnyhowFixedToZero);
+            var result = LookupAccountName(string.Empty, accountName, sid, ref sidSize, domainName, ref domainNameSize, ref sidNameUse);
             if (!result)
             {
                 retVal = GetLastError();
@@ -292,7 +292,7 @@ namespace Installer_form_application
             catch (Exception exp)
             {
                 Log.Error("RemoteProgess.installProduct() : Exception : " + exp.Message);
-                MessageBox.Show("Failed to assign 'Logon as a service' for the user.",
+                MessageBox.Show(Constants.LogonAsAServiceAssignmentFailed,
                     "Information", MessageBoxButtons.OK, MessageBoxIcon.Asterisk); 
             }
         }

@@ -111,7 +111,7 @@ namespace Installer_form_application.Tests
         [Fact]
         public void The_start_writes_out_the_setups_it_carries_and_the_end_removes_them()
         {
-            string[] setups = { "MelretroDashboard.msi", ExtractResourcesHelper.iderasqlsafeEXEname, ExtractResourcesHelper.SQLsafeBackupServiceMSIname };
+            string[] setups = { "MelretroDashboard.msi", ExtractResourcesHelper.iderasqlsafeEXEname, ExtractResourcesHelper.SQLsafeBackupServiceEXEname };
 
             ExtractResourcesHelper.ExtractAllFiles();
             Assert.All(setups, setup => Assert.True(File.Exists(Constants.CurrentAssemblyLocation + @"\" + setup)));

@@ -19,7 +19,7 @@ namespace Installer_form_application.Helpers
 
         public void ExitApplication()
         {
-            DialogueBox dlg = new DialogueBox("Do you want to exit this installer?", MessageType.Exit, this)
+            DialogueBox dlg = new DialogueBox(Constants.ExitApplicationMessage, MessageType.Exit, this)
             {
                 StartPosition = FormStartPosition.CenterParent
             };

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using Melretro.SQLsafe.Setup.InstallationLibraries;
-using Microsoft.Win32;
-using System.ComponentModel.Design;
 
 namespace Installer_form_application.Helpers
 {
@@ -12,7 +10,7 @@ namespace Installer_form_application.Helpers
         public static string iderasqlsafeEXEname = "Melretro SQLsafe" + (Environment.Is64BitOperatingSystem ? " x64" : string.Empty) + ".exe";
 
         //SQLsafe Backup Service installer
-        public static string SQLsafeBackupServiceMSIname = "SQLsafeBackupService" + (Environment.Is64BitOperatingSystem ? "-x64Installer" : "Installer") + ".exe";
+        public static string SQLsafeBackupServiceEXEname = "SQLsafeBackupService" + (Environment.Is64BitOperatingSystem ? "-x64Installer" : "Installer") + ".exe";
 
         //Melretro SafeToSQL
         public static string melretroSafeToSqlEXEname = "Melretro SafeToSQL" + (Environment.Is64BitOperatingSystem ? " x64" : string.Empty) + ".exe";
@@ -21,9 +19,9 @@ namespace Installer_form_application.Helpers
 
         public static void ExtractAllFiles()
         {
-            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", "MelretroDashboard.msi", Constants.CurrentAssemblyLocation + @"\");
+            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", Constants.MelretroDashboardMsiName, Constants.CurrentAssemblyLocation + @"\");
             EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", iderasqlsafeEXEname, Constants.CurrentAssemblyLocation + @"\");
-            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", SQLsafeBackupServiceMSIname, Constants.CurrentAssemblyLocation + @"\");
+            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", SQLsafeBackupServiceEXEname, Constants.CurrentAssemblyLocation + @"\");
             EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", melretroSafeToSqlEXEname, Constants.CurrentAssemblyLocation + @"\");
             EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", "Bamboo.Prevalence.dll", Constants.CurrentAssemblyLocation + @"\");
             EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", "Bamboo.Prevalence.Util.dll", Constants.CurrentAssemblyLocation + @"\");
@@ -48,9 +46,9 @@ namespace Installer_form_application.Helpers
 
         public static void DeleteAllFiles()
         {
-            Delete(Constants.CurrentAssemblyLocation + @"\MelretroDashboard.msi");
+            Delete(Constants.CurrentAssemblyLocation + @"\" + Constants.MelretroDashboardMsiName);
             Delete(Constants.CurrentAssemblyLocation + @"\" + iderasqlsafeEXEname);
-            Delete(Constants.CurrentAssemblyLocation + @"\" + SQLsafeBackupServiceMSIname);
+            Delete(Constants.CurrentAssemblyLocation + @"\" + SQLsafeBackupServiceEXEname);
             Delete(Constants.CurrentAssemblyLocation + @"\" + melretroSafeToSqlEXEname);
             Delete(Constants.CurrentAssemblyLocation + @"\Bamboo.Prevalence.dll");
             Delete(Constants.CurrentAssemblyLocation + @"\Bamboo.Prevalence.Util.dll");
@@ -87,16 +85,16 @@ namespace Installer_form_application.Helpers
             if (!Directory.Exists(Constants.TempAssemblyLocation))
                 Directory.CreateDirectory(Constants.TempAssemblyLocation);
 
-            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", "MelretroDashboard.msi", Constants.TempAssemblyLocation);
+            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", Constants.MelretroDashboardMsiName, Constants.TempAssemblyLocation);
             EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", iderasqlsafeEXEname, Constants.TempAssemblyLocation);
-            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", SQLsafeBackupServiceMSIname, Constants.TempAssemblyLocation);
+            EmbeddedResourceHelper.ExtractAssembly($"Installer_form_application.Output.{targetplatform}", SQLsafeBackupServiceEXEname, Constants.TempAssemblyLocation);
         }
 
         public static void DeleteAllFiles_Old()
         {
-            Delete(Constants.TempAssemblyLocation + @"MelretroDashboard.msi");
+            Delete(Constants.TempAssemblyLocation + Constants.MelretroDashboardMsiName);
             Delete(Constants.TempAssemblyLocation + iderasqlsafeEXEname);
-            Delete(Constants.TempAssemblyLocation + SQLsafeBackupServiceMSIname);
+            Delete(Constants.TempAssemblyLocation + SQLsafeBackupServiceEXEname);
             Delete(Constants.CurrentAssemblyLocation + @"\Newtonsoft.Json.xml");
             Delete(Constants.CurrentAssemblyLocation + @"\SqlSafe.zip");
             Delete(Constants.CurrentAssemblyLocation + @"\TracerX.exe");
@@ -107,21 +105,21 @@ namespace Installer_form_application.Helpers
         {
             try
             {
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Bamboo.Prevalence.dll"}", "Bamboo.Prevalence.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Bamboo.Prevalence.Util.dll"}", "Bamboo.Prevalence.Util.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"CWFInstallerService.dll"}", "CWFInstallerService.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Infragistics2.Shared.v6.1.dll"}", "Infragistics2.Shared.v6.1.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Infragistics2.Win.UltraWinTabControl.v6.1.dll"}", "Infragistics2.Win.UltraWinTabControl.v6.1.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Infragistics2.Win.v6.1.dll"}", "Infragistics2.Win.v6.1.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"License4Net.dll"}", "License4Net.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"log4net.dll"}", "log4net.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Microsoft.Deployment.WindowsInstaller.dll"}", "Microsoft.Deployment.WindowsInstaller.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"Newtonsoft.Json.dll"}", "Newtonsoft.Json.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"PluginCommon.dll"}", "PluginCommon.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"SQLsafeCommon.dll"}", "SQLsafeCommon.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"SqlSafeCWFCommons.dll"}", "SqlSafeCWFCommons.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"SqlSafeRestServiceCommon.dll"}", "SqlSafeRestServiceCommon.dll");
-                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.{"SQLsafeShared.dll"}", "SQLsafeShared.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Bamboo.Prevalence.dll", "Bamboo.Prevalence.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Bamboo.Prevalence.Util.dll", "Bamboo.Prevalence.Util.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.CWFInstallerService.dll", "CWFInstallerService.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Infragistics2.Shared.v6.1.dll", "Infragistics2.Shared.v6.1.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Infragistics2.Win.UltraWinTabControl.v6.1.dll", "Infragistics2.Win.UltraWinTabControl.v6.1.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Infragistics2.Win.v6.1.dll", "Infragistics2.Win.v6.1.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.License4Net.dll", "License4Net.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.log4net.dll", "log4net.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Microsoft.Deployment.WindowsInstaller.dll", "Microsoft.Deployment.WindowsInstaller.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.Newtonsoft.Json.dll", "Newtonsoft.Json.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.PluginCommon.dll", "PluginCommon.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.SQLsafeCommon.dll", "SQLsafeCommon.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.SqlSafeCWFCommons.dll", "SqlSafeCWFCommons.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.SqlSafeRestServiceCommon.dll", "SqlSafeRestServiceCommon.dll");
+                EmbeddedAssembly.Load($"Installer_form_application.Output.{targetplatform}.SQLsafeShared.dll", "SQLsafeShared.dll");
             }
             catch (Exception)
             {
@@ -129,12 +127,12 @@ namespace Installer_form_application.Helpers
 
         }
 
-        private static void Delete(string resource)
+        private static void Delete(string path)
         {
             try
             {
-                if (File.Exists(resource))
-                    File.Delete(resource);
+                if (File.Exists(path))
+                    File.Delete(path);
             }
             catch (Exception)
             {

@@ -8,8 +8,8 @@ namespace Installer_form_application.Helpers
     {
         public static void LoadEmbeddedFonts()
         {
-            var melretro = Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Idera\Fonts");
-            var userfontfolder = $@"{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Idera\Fonts\")}";
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Idera\Fonts");
+            var userfontfolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Idera\Fonts\";
             EmbeddedResourceHelper.ExtractAssembly("Installer_form_application.Fonts", "SourceSansPro-Black.otf", userfontfolder);
             EmbeddedResourceHelper.ExtractAssembly("Installer_form_application.Fonts", "SourceSansPro-BlackIt.otf", userfontfolder);
             EmbeddedResourceHelper.ExtractAssembly("Installer_form_application.Fonts", "SourceSansPro-Bold.otf", userfontfolder);
@@ -26,22 +26,22 @@ namespace Installer_form_application.Helpers
 
         public static PrivateFontCollection ReadEmbeddedFonts()
         {
-            var prifonCol = new PrivateFontCollection();
-            var userfontfolder = $@"{Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Idera\Fonts\"}";
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-Regular.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-Black.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-BlackIt.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-Bold.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-BoldIt.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-ExtraLight.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-ExtraLightIt.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-It.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-Light.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-LightIt.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-Semibold.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-LightIt.otf");
-            prifonCol.AddFontFile(userfontfolder + @"\SourceSansPro-SemiboldIt.otf");
-            return prifonCol;
+            var fontCollection = new PrivateFontCollection();
+            var userfontfolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Idera\Fonts\";
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-Regular.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-Black.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-BlackIt.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-Bold.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-BoldIt.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-ExtraLight.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-ExtraLightIt.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-It.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-Light.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-LightIt.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-Semibold.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-LightIt.otf");
+            fontCollection.AddFontFile(userfontfolder + @"\SourceSansPro-SemiboldIt.otf");
+            return fontCollection;
         }
     }
 }

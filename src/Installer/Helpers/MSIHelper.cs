@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Installer_form_application;
 using Microsoft.Deployment.WindowsInstaller;
 
 namespace Melretro.SQLInventoryManager.Install.Helpers
@@ -61,7 +62,7 @@ namespace Melretro.SQLInventoryManager.Install.Helpers
 
         private static string MelretroDashboardMsiPath
         {
-            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, "MelretroDashboard.msi"); }
+            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, Constants.MelretroDashboardMsiName); }
         }
 
         #endregion
