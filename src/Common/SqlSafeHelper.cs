@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
@@ -161,9 +160,9 @@ namespace Installer_form_application.Common
             ArgumentHelper.AssertNotNull(connection, "connection");
             ArgumentHelper.AssertNotNullOrEmpty(databaseName, "databaseName");
 
-            String sql = String.Format("DELETE FROM backup_sets WHERE database_id in (SELECT database_id FROM databases WHERE name = 'tempdb' and sysdb=1)" +
-                                       Environment.NewLine +
-                                       "DELETE FROM databases WHERE name = 'tempdb' and sysdb=1");
+            String sql = "DELETE FROM backup_sets WHERE database_id in (SELECT database_id FROM databases WHERE name = 'tempdb' and sysdb=1)" +
+                         Environment.NewLine +
+                         "DELETE FROM databases WHERE name = 'tempdb' and sysdb=1";
 
             using (SqlCommand cmd = new SqlCommand(sql, connection))
             {
@@ -204,14 +203,13 @@ namespace Installer_form_application.Common
             RegistryKey UnInstallKey = hk.OpenSubKey(UnInstallkeyPath);
             try
             {
-                foreach (string productName in UnInstallKey.GetSubKeyNames())
+                foreach (string subKeyName in UnInstallKey.GetSubKeyNames())
                 {
-                    using (RegistryKey productKey = UnInstallKey.OpenSubKey(productName))
+                    using (RegistryKey productKey = UnInstallKey.OpenSubKey(subKeyName))
                     {
                         try
                         {
-                            if ((Environment.Is64BitOperatingSystem && productKey.GetValue("DisplayName") != null)
-                                || (!Environment.Is64BitOperatingSystem && productKey.GetValue("DisplayName") != null))
+                            if (productKey.GetValue("DisplayName") != null)
                             {
                                 softwareName = productKey.GetValue("DisplayName").ToString();
 
@@ -248,7 +246,6 @@ namespace Installer_form_application.Common
 
         public static Dictionary<string, string> getProductDetailsFromRegistry(Dictionary<string, string> installationDetails, string productName = null)
         {
-            string boolean;
             RegistryKey hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
                 (Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32));
 
@@ -260,24 +257,23 @@ namespace Installer_form_application.Common
             RegistryKey productSubKey = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName);
             if (productSubKey != null)
             {
-                string[] productDisplaynames = productSubKey.GetValueNames();
+                string[] valueNames = productSubKey.GetValueNames();
 
-                foreach (string productDisplayname in productDisplaynames)
+                foreach (string valueName in valueNames)
                 {
-                    installationDetails[productDisplayname] = productSubKey.GetValue(productDisplayname).ToString();
+                    installationDetails[valueName] = productSubKey.GetValue(valueName).ToString();
                 }
             }
 
-            RegistryKey managementService = hk.OpenSubKey("SOFTWARE\\Melretro\\SQLsafe\\Management Service");
+            RegistryKey managementService = hk.OpenSubKey(Constants.SqlSafeManagementRegistryKeyPath);
             if (managementService != null)
             {
-                boolean = Convert.ToString(true);
-                installationDetails["ManagementServiceInstalled"] = boolean;
-                string[] managementDisplaynames = managementService.GetValueNames();
+                installationDetails["ManagementServiceInstalled"] = Convert.ToString(true);
+                string[] valueNames = managementService.GetValueNames();
 
-                foreach (string managementDisplayname in managementDisplaynames)
+                foreach (string valueName in valueNames)
                 {
-                    installationDetails["MS" + managementDisplayname] = managementService.GetValue(managementDisplayname).ToString();
+                    installationDetails["MS" + valueName] = managementService.GetValue(valueName).ToString();
                 }
             }
             else
@@ -290,11 +286,11 @@ namespace Installer_form_application.Common
             if (managementAddin != null)
             {
                 installationDetails["ManagementConsoleInstalled"] = Convert.ToString(true);
-                string[] managementDisplaynames = managementAddin.GetValueNames();
+                string[] valueNames = managementAddin.GetValueNames();
 
-                foreach (string managementDisplayname in managementDisplaynames)
+                foreach (string valueName in valueNames)
                 {
-                    installationDetails["MC" + managementDisplayname] = managementAddin.GetValue(managementDisplayname).ToString();
+                    installationDetails["MC" + valueName] = managementAddin.GetValue(valueName).ToString();
                 }
             }
             else
@@ -306,8 +302,8 @@ namespace Installer_form_application.Common
 
             if (backupAgent != null)
             {
-                string[] displayNames = backupAgent.GetValueNames();
-                if (displayNames.Length > 0 && displayNames.Contains("CurrentVersion"))
+                string[] valueNames = backupAgent.GetValueNames();
+                if (valueNames.Length > 0 && valueNames.Contains("CurrentVersion"))
                 {
                     installationDetails["BackupAgentInstalled"] = Convert.ToString(true);
                 }
@@ -315,9 +311,9 @@ namespace Installer_form_application.Common
                 {
                     installationDetails["BackupAgentInstalled"] = Convert.ToString(false);
                 }
-                foreach (string displayName in displayNames)
+                foreach (string valueName in valueNames)
                 {
-                    installationDetails["BA" + displayName] = backupAgent.GetValue(displayName).ToString();
+                    installationDetails["BA" + valueName] = backupAgent.GetValue(valueName).ToString();
                 }
             }
             else
@@ -335,7 +331,7 @@ namespace Installer_form_application.Common
                 Log.Info("## inside check safe installation condition");
                 Dictionary<string, string> installationDetails = checkIfSQLsafeIsAlreadyInstalled();
                 Version currentInstalledVersion = new Version(installationDetails["ProductVersion"]);
-                Version installerVersion = new Version(Melretro.SQLsafe.Shared.SQLsafeVersion.ApplicationVersion.ToString());
+                Version installerVersion = Melretro.SQLsafe.Shared.SQLsafeVersion.ApplicationVersion;
                 if (installerVersion != currentInstalledVersion)
                 {
                     Log.Error("## The installer Version and Current Installed  Version are not same installerVersion :" + installerVersion + "currentInstalledVersion :" + currentInstalledVersion);
@@ -358,12 +354,9 @@ namespace Installer_form_application.Common
             if (InstallationHelper.checkIfProductInstalledSuccessfully("Melretro Dashboard"))
             {
                 Dictionary<string, string> installationDetails = InstallationHelper.checkIfDashboardIsAlreadyInstalled();
-                Version currentVersion = new Version(InstallationHelper.getCurrentVersion());
-                Version requiredVersion = new Version(installationDetails["ProductVersion"]);
-                if (requiredVersion >= currentVersion)
-                    return true;
-                else
-                    return false;
+                Version bundledVersion = new Version(InstallationHelper.getCurrentVersion());
+                Version installedVersion = new Version(installationDetails["ProductVersion"]);
+                return installedVersion >= bundledVersion;
             }
             return false;
         }
