@@ -337,17 +337,17 @@ namespace Installer_form_application.WizardSteps
                     SendCanGoNext(true);
                 }
             }
-            catch (CWFBaseException cwfbaseexception)
+            catch (CWFBaseException ex)
             {
                 Log.Error("Description.buttonNext_Click() : Exception :" +
-                          ExceptionHelper.GetAllErrorMessages(cwfbaseexception, true));
-                MessageBox.Show(cwfbaseexception.ErrorCode + @" - " + cwfbaseexception.ErrorMessage, "Error",
+                          ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.ErrorCode + @" - " + ex.ErrorMessage, "Error",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
-            catch (Exception ioe)
+            catch (Exception ex)
             {
-                Log.Error("Description.buttonNext_Click() : Exception :" + ExceptionHelper.GetAllErrorMessages(ioe, true));
-                MessageBox.Show(ioe.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Log.Error("Description.buttonNext_Click() : Exception :" + ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -383,11 +383,11 @@ namespace Installer_form_application.WizardSteps
 
                 var version = SQLsafeVersion.ApplicationVersion.ToString();
             }
-            catch (Exception ioe)
+            catch (Exception ex)
             {
                 Log.Error("Description.IsDisplayNameDuplicate() : Exception :" +
-                          ExceptionHelper.GetAllErrorMessages(ioe, true));
-                MessageBox.Show(ioe.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                          ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             return false;
@@ -432,11 +432,11 @@ namespace Installer_form_application.WizardSteps
                     return true;
                 }
             }
-            catch (Exception ioe)
+            catch (Exception ex)
             {
                 Log.Error("Description.IsAnotherSqlSafeRegistered() : Exception :" +
-                          ExceptionHelper.GetAllErrorMessages(ioe, true));
-                MessageBox.Show(ioe.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                          ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             return false;
@@ -627,18 +627,18 @@ namespace Installer_form_application.WizardSteps
                     }
                 }
             }
-            catch (CWFBaseException cwfbaseexception)
+            catch (CWFBaseException ex)
             {
                 Log.Error("Description.backgroundWorker_DoWork() : Exception :" +
-                          ExceptionHelper.GetAllErrorMessages(cwfbaseexception, true));
-                MessageBox.Show(cwfbaseexception.ErrorCode + @" - " + cwfbaseexception.ErrorMessage, "Error",
+                          ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.ErrorCode + @" - " + ex.ErrorMessage, "Error",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            catch (Exception ioe)
+            catch (Exception ex)
             {
-                Log.Error("Description.backgroundWorker_DoWork() : Exception :" + ExceptionHelper.GetAllErrorMessages(ioe, true));
-                MessageBox.Show(ioe.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Log.Error("Description.backgroundWorker_DoWork() : Exception :" + ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 

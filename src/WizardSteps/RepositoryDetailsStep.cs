@@ -47,7 +47,7 @@ namespace Installer_form_application.WizardSteps
         private static bool ShowSQLsafe => properties.installSettings.InstallSQLsafe;
         private static bool ShowDashboard => properties.installSettings.InstallDashboard && !properties.IsDashboardInstalledLocally;
 
-        private static RepoType AuthType => ShowSQLsafe && ShowDashboard ? RepoType.Both : ShowSQLsafe ? RepoType.SQLsafe : RepoType.Dashboard;
+        private static RepoType AuthRepoType => ShowSQLsafe && ShowDashboard ? RepoType.Both : ShowSQLsafe ? RepoType.SQLsafe : RepoType.Dashboard;
 
         public RepositoryDetailsStep()
         {
@@ -129,7 +129,7 @@ namespace Installer_form_application.WizardSteps
 
         private void ShowSQLAuth()
         {
-            var authScreen = new SQLAuthID(this, AuthType);
+            var authScreen = new SQLAuthID(this, AuthRepoType);
             authScreen.StartPosition = FormStartPosition.CenterParent;
             authScreen.ShowDialog(ParentForm);
         }
@@ -155,7 +155,7 @@ namespace Installer_form_application.WizardSteps
             bool backupFailed = ShowSQLsafe && !CanConnect(repository.InstanceName, repository.DatabaseName,
                 repository.SQLAuth, repository.SQLUsername, repository.SQLPassword, "Melretro SQL Safe");
             bool dashboardFailed = ShowDashboard && !CanConnect(dashboard.IDInstance, dashboard.IDDBName,
-                dashboard.SQLAuth, dashboard.SQLUsername, dashboard.SQLPassword, "MELRETRO Dashboard");
+                dashboard.SQLAuth, dashboard.SQLUsername, dashboard.SQLPassword, Constants.MELRETRODashboard);
             new TestConnections(backupFailed, dashboardFailed).ShowDialog(ParentForm);
         }
 
@@ -203,7 +203,7 @@ namespace Installer_form_application.WizardSteps
                     {
                         bool dashboardExists = false;
                         Validator.ValidateRepositoryConnection(dashboard.IDInstance, dashboard.IDDBName, dashboard.SQLAuth,
-                            dashboard.SQLUsername, dashboard.SQLPassword, false, ref dashboardExists, "MELRETRO Dashboard");
+                            dashboard.SQLUsername, dashboard.SQLPassword, false, ref dashboardExists, Constants.MELRETRODashboard);
                     }
                 }
 
@@ -224,16 +224,16 @@ namespace Installer_form_application.WizardSteps
                 }
                 SendNextStep(new ServiceAccountStep());
             }
-            catch (CWFBaseException cwfbaseexception)
+            catch (CWFBaseException ex)
             {
-                Log.Error("RepositoryDetails.NextButtonClicked() : Exception :" + ExceptionHelper.GetAllErrorMessages(cwfbaseexception, true));
-                MessageBox.Show(cwfbaseexception.ErrorCode + @" - " + cwfbaseexception.ErrorMessage, "Error",
+                Log.Error("RepositoryDetails.NextButtonClicked() : Exception :" + ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.ErrorCode + @" - " + ex.ErrorMessage, "Error",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
-            catch (Exception ioe)
+            catch (Exception ex)
             {
-                Log.Error("RepositoryDetails.NextButtonClicked() : Exception :" + ExceptionHelper.GetAllErrorMessages(ioe, true));
-                MessageBox.Show(ioe.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Log.Error("RepositoryDetails.NextButtonClicked() : Exception :" + ExceptionHelper.GetAllErrorMessages(ex, true));
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
