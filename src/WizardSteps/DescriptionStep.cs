@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Security.Principal;
 using System.Windows.Forms;
 using CWFInstallerService;
-using Melretro.SQLInventoryManager.Install.Helpers;
 using Melretro.SQLsafe.CWFPlugin.Common;
 using Melretro.SQLsafe.CWFPlugin.Common.Models;
 using Melretro.SQLsafe.Common.Helpers;
@@ -53,8 +51,8 @@ namespace Installer_form_application.WizardSteps
         public DescriptionStep()
         {
             InitializeComponent();
-            Name = "DescriptionStep";
-            SetLblHead("Destination Folder");
+            Name = Constants.DescriptionStep;
+            SetLblHead(Constants.Description);
         }
 
         protected override void Dispose(bool disposing)
@@ -295,7 +293,7 @@ namespace Installer_form_application.WizardSteps
                     buttonBrowseBackupLoc.Enabled = false;
                     if (!string.IsNullOrEmpty(properties.installedRestServicePort))
                     {
-                        var moreThanOne = IsAnotherSqlSafeRegistered();
+                        IsAnotherSqlSafeRegistered();
                     }
                 }
             }
@@ -426,7 +424,7 @@ namespace Installer_form_application.WizardSteps
                 plugin.ServerInfo.HostUrl.PortNumber = properties.DashboardOptions.CoreServicesPort;
                 var helper = new InstanceRegistrationHelper(plugin);
 
-                var products = helper.GetSafeProducts("SQLSafe", "");
+                var products = helper.GetSafeProducts(Constants.ProductName, "");
                 if (products != null && products.Count > 0)
                 {
                     return true;
@@ -470,7 +468,7 @@ namespace Installer_form_application.WizardSteps
             plugin.ServerInfo.HostUrl.PortNumber = properties.DashboardOptions.CoreServicesPort;
             var helper = new InstanceRegistrationHelper(plugin);
             plugin.Instance = string.Empty;
-            var product = helper.GetSafeProduct("SQLSafe", plugin.Instance);
+            var product = helper.GetSafeProduct(Constants.ProductName, plugin.Instance);
             if (product != null)
             {
                 var dsr = MessageBox.Show(
@@ -533,33 +531,29 @@ namespace Installer_form_application.WizardSteps
                     {
                         if (properties.DashboardOptions.InstallDirectory == string.Empty)
                         {
-                            var jj = new Exception(
-                                "Path Cannot be Empty. Please provide a valid path for MELRETRO Dashboard");
-                            throw jj;
+                            throw new Exception(Constants.ValidDashboardPath);
                         }
 
                         if (properties.DashboardOptions.InstallDirectory.Length < 3)
                         {
-                            var kk = new Exception("The drive specified for MELRETRO Dashboard does not exist.");
-                            throw kk;
+                            throw new Exception(Constants.DashboardDrive);
                         }
 
-                        var txtPath = properties.DashboardOptions.InstallDirectory.Trim().Substring(0, 3);
+                        var driveRoot = properties.DashboardOptions.InstallDirectory.Trim().Substring(0, 3);
 
                         //check if directory is already present
-                        if (Directory.Exists(txtPath))
+                        if (Directory.Exists(driveRoot))
                         {
                             if (!properties.installSettings.NoValidationRequired)
                             {
                                 Validator.validatePath(properties.DashboardOptions.InstallDirectory.Trim());
-                                var path = properties.DashboardOptions.InstallDirectory.Trim().Split(@"\"[0])[0];
-                                Validator.ValidateDiskSpaceForDashboard(path);
+                                var drive = properties.DashboardOptions.InstallDirectory.Trim().Split('\\')[0];
+                                Validator.ValidateDiskSpaceForDashboard(drive);
                             }
                         }
                         else
                         {
-                            var io = new Exception("Invalid Path provided for MELRETRO Dashboard");
-                            throw io;
+                            throw new Exception(Constants.InvalidDashboardPath);
                         }
                     }
                 }
@@ -575,8 +569,7 @@ namespace Installer_form_application.WizardSteps
                         }
                         catch (Exception)
                         {
-                            var oi = new Exception("Invalid Remote Dashboard Path or Low Disk space.");
-                            throw oi;
+                            throw new Exception(Constants.InvalidRemoteDashboard);
                         }
                 }
 
@@ -586,44 +579,35 @@ namespace Installer_form_application.WizardSteps
                 {
                     if (properties.SQLsafeOptions.InstallDirectory == string.Empty)
                     {
-                        Exception oo;
-                        if (properties.installSettings.InstallSQLsafe)
-                            oo = new Exception("Path Cannot be Empty. Please provide a valid path for SQL Safe");
-                        else
-                            oo = new Exception("Path Cannot be Empty. Please provide a valid path for Backup Agent");
-                        throw oo;
+                        throw new Exception(properties.installSettings.InstallSQLsafe
+                            ? Constants.ValidSafePath
+                            : Constants.ValidAgentPath);
                     }
 
                     if (properties.SQLsafeOptions.InstallDirectory.Length < 3)
                     {
-                        Exception op;
-                        if (properties.installSettings.InstallSQLsafe)
-                            op = new Exception("The drive specified for SQL Safe does not exist.");
-                        else
-                            op = new Exception("The drive specified for Backup Agent does not exist.");
-                        throw op;
+                        throw new Exception(properties.installSettings.InstallSQLsafe
+                            ? Constants.SafeDrive
+                            : Constants.AgentDrive);
                     }
 
-                    var txtPath1 = properties.SQLsafeOptions.InstallDirectory.Trim().Substring(0, 3);
+                    var driveRoot = properties.SQLsafeOptions.InstallDirectory.Trim().Substring(0, 3);
 
                     //check if directory is already present
-                    if (Directory.Exists(txtPath1))
+                    if (Directory.Exists(driveRoot))
                     {
                         if (!properties.installSettings.NoValidationRequired)
                         {
                             Validator.validatePath(properties.SQLsafeOptions.InstallDirectory.Trim());
-                            var path = properties.SQLsafeOptions.InstallDirectory.Trim().Split(@"\"[0])[0];
-                            Validator.ValidateDiskSpaceForDashboard(path);
+                            var drive = properties.SQLsafeOptions.InstallDirectory.Trim().Split('\\')[0];
+                            Validator.ValidateDiskSpaceForDashboard(drive);
                         }
                     }
                     else
                     {
-                        Exception oq;
-                        if (properties.installSettings.InstallSQLsafe)
-                            oq = new Exception("Invalid Path provided for SQL Safe");
-                        else
-                            oq = new Exception("Invalid Path provided for Backup Agent");
-                        throw oq;
+                        throw new Exception(properties.installSettings.InstallSQLsafe
+                            ? Constants.InvalidSafePath
+                            : Constants.InvalidAgentPath);
                     }
                 }
             }
