@@ -8,7 +8,6 @@ using Melretro.SQLsafe.Common.Helpers;
 using TracerX;
 using Microsoft.Win32;
 using CWFInstallerService;
-using Constants = Installer_form_application.Constants;
 
 namespace Installer_form_application.Common
 {

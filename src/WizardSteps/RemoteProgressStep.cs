@@ -21,8 +21,6 @@ using Microsoft.Win32;
 
 using PluginCommon;
 
-using Constants = Installer_form_application.Constants;
-
 namespace Installer_form_application.WizardSteps
 {
     public class RemoteProgressStep : BaseStep
@@ -49,7 +47,7 @@ namespace Installer_form_application.WizardSteps
         public RemoteProgressStep()
         {
             InitializeComponent();
-            Name = "RemoteProgressStep";
+            Name = Constants.RemoteProgressStep;
             Text = Constants.SQLsafeSetup;
             progressBarRemote.Visible = true;
             SendCanClose(false);
@@ -79,45 +77,45 @@ namespace Installer_form_application.WizardSteps
             lblInstallingHeading.Text = "";
             if (properties.installSettings.InstallFullSetup)
             {
-                lblInstallingHeading.Text = "Installing SQL Safe Backup and MELRETRO Dashboard";
+                lblInstallingHeading.Text = Constants.RemoteProgressInstallFullHeading;
                 return;
             }
 
             if (properties.installSettings.InstallCustomSetup && properties.installSettings.InstallDashboard &&
                 properties.installSettings.InstallManagementConsole && !properties.installSettings.InstallBackupAgent && !properties.installSettings.InstallSQLsafe)
             {
-                lblInstallingHeading.Text = "Installing SQL Safe Management Console and MELRETRO Dashboard";
+                lblInstallingHeading.Text = Constants.RemoteProgressCustomInstallDashboardAndMgmtConsoleHeading;
                 return;
             }
 
             if (properties.installSettings.InstallCustomSetup && properties.installSettings.InstallDashboard &&
                 properties.installSettings.InstallBackupAgent && !properties.installSettings.InstallManagementConsole && !properties.installSettings.InstallSQLsafe)
             {
-                lblInstallingHeading.Text = "Installing SQL Safe Management Console and MELRETRO Dashboard";
+                lblInstallingHeading.Text = Constants.RemoteProgressCustomInstallDashboardAndAgentComponentsHeading;
                 return;
             }
 
             if (properties.installSettings.IsInstallSafeOnly())
             {
-                lblInstallingHeading.Text = "Installing SQL Safe Backup";
+                lblInstallingHeading.Text = Constants.RemoteProgressCustomInstallBackupHeading;
                 return;
             }
 
             if (properties.installSettings.IsInstallDashboardOnly())
             {
-                lblInstallingHeading.Text = "Installing MELRETRO Dashboard";
+                lblInstallingHeading.Text = Constants.RemoteProgressCustomInstallDashboardHeading;
                 return;
             }
 
             if (properties.installSettings.IsInstallMgmtConsoleOnly())
             {
-                lblInstallingHeading.Text = "Installing SQL Safe Management Console";
+                lblInstallingHeading.Text = Constants.RemoteProgressCustomInstallMgmtConsoleHeading;
                 return;
             }
 
             if (properties.installSettings.IsInstallBackupOnly())
             {
-                lblInstallingHeading.Text = "Installing SQL Safe Agent Components";
+                lblInstallingHeading.Text = Constants.RemoteProgressCustomInstallAgentComponentsHeading;
             }
         }
 
@@ -166,13 +164,13 @@ namespace Installer_form_application.WizardSteps
                     if (properties.SQLsafeOptions.IsUpgrade && properties.SQLsafeOptions.IsSQLsafeInstalled ||
                         !properties.SQLsafeOptions.IsSQLsafeInstalled)
                     {
-                        setProgressStatus("Installing SQL Safe Backup");
+                        setProgressStatus(Constants.InstallSqlSafeStatus);
                         this.installSQLsafe();
                     }
 
                     if (SqlSafeHelper.CheckSafeInstallation())
                     {
-                        setProgressStatus("Installing Dashboard");
+                        setProgressStatus(Constants.InstallDashboardStatus);
                         this.installDashboard();
                     }
 
@@ -184,7 +182,7 @@ namespace Installer_form_application.WizardSteps
                         if (properties.SQLsafeOptions.IsUpgrade && properties.SQLsafeOptions.IsSQLsafeInstalled ||
                             !properties.SQLsafeOptions.IsSQLsafeInstalled)
                         {
-                            setProgressStatus("Installing SQL Safe Backup");
+                            setProgressStatus(Constants.InstallSqlSafeStatus);
                             this.installSQLsafe();
                         }
                        
@@ -194,7 +192,7 @@ namespace Installer_form_application.WizardSteps
                     {
                         if (properties.DashboardOptions.upgrading || !properties.IsDashboardInstalledLocally)
                         {
-                            setProgressStatus("Installing Dashboard");
+                            setProgressStatus(Constants.InstallDashboardStatus);
                             this.installDashboard();
                         }
                     }
@@ -202,7 +200,7 @@ namespace Installer_form_application.WizardSteps
                     if (!properties.installSettings.InstallSQLsafe &&
                              properties.installSettings.InstallBackupAgent)
                     {
-                        setProgressStatus("Installing SQL Safe backup Agent");
+                        setProgressStatus(Constants.InstallBackupAgentStatus);
                         this.installBackupAgent();
                     }
                 }
@@ -210,7 +208,7 @@ namespace Installer_form_application.WizardSteps
             else
             {
                 Log.Error("RemoteProgess.installProduct() : Exception : Installation file(/s) missing.");
-                MessageBox.Show("Installation file(/s) missing.", "Error",
+                MessageBox.Show(Constants.FilesMissing, "Error",
                                MessageBoxButtons.OK,
                                MessageBoxIcon.Error);
                 SendClose();
@@ -247,11 +245,11 @@ namespace Installer_form_application.WizardSteps
 
                InstanceRegistrationHelper helper = new InstanceRegistrationHelper(info);
 
-            Product product = helper.GetSafeProduct("SQLSafe", info.Instance);
+            Product product = helper.GetSafeProduct(Constants.ProductName, info.Instance);
 
             if (product != null)
             {
-                DialogResult res = MessageBox.Show("There is aready an instance of SQL Safe registered with the same display name. Click ok to upgrade the existing instance or cancel to specify a different display name.", "Message", MessageBoxButtons.OKCancel,
+                DialogResult res = MessageBox.Show(Constants.SafeInstanceExists, "Message", MessageBoxButtons.OKCancel,
                                                   MessageBoxIcon.Information);
 
                 if (res == DialogResult.Cancel)
@@ -274,7 +272,7 @@ namespace Installer_form_application.WizardSteps
             catch (SecurityException se)
             {
                 Log.Error("RemoteProgress.installDashboard() : Exception: " + se.GetAllErrorMessages(true));
-                MessageBox.Show("Please run this installer as Admin user" + " Security Exception: " + se.ToString());
+                MessageBox.Show(Constants.AdminUser + " Security Exception: " + se);
                 SendClose();
             }
             catch (Exception e)
@@ -329,7 +327,7 @@ namespace Installer_form_application.WizardSteps
                                                                        @"MelretroDashboard.msi");
                     if (!success)
                     {
-                        MessageBox.Show("Could Not connect to remote machine.", "Error",
+                        MessageBox.Show(Constants.RemoteConnectUnsuccessful, "Error",
                                         MessageBoxButtons.OK,
                                         MessageBoxIcon.Error);
                         SendClose();
@@ -341,7 +339,7 @@ namespace Installer_form_application.WizardSteps
                                                                        productArgs);
                     if (!success)
                     {
-                        MessageBox.Show("Could Not connect to remote machine.", "Error",
+                        MessageBox.Show(Constants.RemoteConnectUnsuccessful, "Error",
                                         MessageBoxButtons.OK,
                                         MessageBoxIcon.Error);
                         SendClose();
@@ -364,27 +362,26 @@ namespace Installer_form_application.WizardSteps
            
 
             SQLsafeArguments sqlsafeArguments = new SQLsafeArguments();
-            string defaultSQLSafeInstallDirectory = string.Empty;
-            int length = properties.SQLsafeOptions.InstallDirectory.Length;
-            string lastCharOfSQLsafeInstallDirProperty = properties.SQLsafeOptions.InstallDirectory.Substring(length - 1);
+            string quotedInstallDirectory;
+            string lastCharOfSQLsafeInstallDirProperty = properties.SQLsafeOptions.InstallDirectory.Substring(properties.SQLsafeOptions.InstallDirectory.Length - 1);
             if(lastCharOfSQLsafeInstallDirProperty.Equals("\\"))
             {
                 string installDirectoryWithoutTrailingSlash = properties.SQLsafeOptions.InstallDirectory.Substring(0
                     , properties.SQLsafeOptions.InstallDirectory.Length - 1);
 
-                defaultSQLSafeInstallDirectory = @"""""" + installDirectoryWithoutTrailingSlash + @"""""";
+                quotedInstallDirectory = @"""""" + installDirectoryWithoutTrailingSlash + @"""""";
             }
             else
             {
-                defaultSQLSafeInstallDirectory = @"""""" + properties.SQLsafeOptions.InstallDirectory + @"""""";
+                quotedInstallDirectory = @"""""" + properties.SQLsafeOptions.InstallDirectory + @"""""";
             }
 
 
-            sqlsafeArguments.InstallDir = defaultSQLSafeInstallDirectory;
-            Log.Info("SQLSAFE-13242 Safe Install Path = {0}", defaultSQLSafeInstallDirectory);
+            sqlsafeArguments.InstallDir = quotedInstallDirectory;
+            Log.Info("SQLSAFE-13242 Safe Install Path = {0}", quotedInstallDirectory);
 
-            if (properties.installSettings.InstallType.ToString() == "MgmtConsoleOnly"
-                || properties.installSettings.InstallType.ToString() == "MgmtconsoleAndDashboard")
+            if (properties.installSettings.InstallType == InstallationType.MgmtConsoleOnly
+                || properties.installSettings.InstallType == InstallationType.MgmtconsoleAndDashboard)
             {
                 sqlsafeArguments.SetupType = "Custom";
                 sqlsafeArguments.AddLocal =
@@ -474,23 +471,22 @@ namespace Installer_form_application.WizardSteps
             productArgs += @"""installLogs_BackupAgent.log\"" ";
 
             BackupAgentArguments backupAgentArguments = new BackupAgentArguments();
-            string defaultSQLSafeInstallDirectory = string.Empty;
-            int length = properties.SQLsafeOptions.InstallDirectory.Length;
-            string lastCharOfSQLsafeInstallDirProperty = properties.SQLsafeOptions.InstallDirectory.Substring(length - 1);
+            string quotedInstallDirectory;
+            string lastCharOfSQLsafeInstallDirProperty = properties.SQLsafeOptions.InstallDirectory.Substring(properties.SQLsafeOptions.InstallDirectory.Length - 1);
             if (lastCharOfSQLsafeInstallDirProperty.Equals("\\"))
             {
                 string installDirectoryWithoutTrailingSlash = properties.SQLsafeOptions.InstallDirectory.Substring(0
                     , properties.SQLsafeOptions.InstallDirectory.Length - 1);
 
-                defaultSQLSafeInstallDirectory = @"""""" + installDirectoryWithoutTrailingSlash + @"""""";
+                quotedInstallDirectory = @"""""" + installDirectoryWithoutTrailingSlash + @"""""";
             }
             else
             {
-                defaultSQLSafeInstallDirectory = @"""""" + properties.SQLsafeOptions.InstallDirectory + @"""""";
+                quotedInstallDirectory = @"""""" + properties.SQLsafeOptions.InstallDirectory + @"""""";
             }
 
-            backupAgentArguments.InstallDir = defaultSQLSafeInstallDirectory;
-            Log.Info("SQLSAFE-13242 Agent Install Path = {0}", defaultSQLSafeInstallDirectory);
+            backupAgentArguments.InstallDir = quotedInstallDirectory;
+            Log.Info("SQLSAFE-13242 Agent Install Path = {0}", quotedInstallDirectory);
 
 
             /* Backup Service Account */
@@ -559,17 +555,17 @@ namespace Installer_form_application.WizardSteps
                 {
                     var values = SqlSafeHelper.checkIfSQLsafeIsAlreadyInstalled();
 
-                    Version verinDB = new Version(values["ProductVersion"]);
-                    Version verOfPrdct = new Version(SQLsafeVersion.ApplicationVersion.ToString());
+                    Version installedVersion = new Version(values["ProductVersion"]);
+                    Version setupVersion = SQLsafeVersion.ApplicationVersion;
 
-                    if (verOfPrdct != verinDB)
+                    if (setupVersion != installedVersion)
                     {
                         e.Result = false;
-                        error = "SQL Safe Installation Unsuccessfull.";
+                        error = Constants.SafeUnsuccessfull;
                         return;
                     }
 
-                    setProgressStatus("Registering SQL Safe Backup with MELRETRO Dashboard");
+                    setProgressStatus(Constants.RegisterSqlSafe);
                     var reigstrationInstance = new SafeRegistration();
 
                     if (reigstrationInstance.RegisterSafe())
@@ -579,13 +575,13 @@ namespace Installer_form_application.WizardSteps
                     else
                     {
                         remoteRegister = false;
-                        error = "SQL Safe Registration Failed.";    
+                        error = Constants.RegistrationFailed;    
                     }
                 }
                 else
                 {
                     remoteRegister = false;
-                    error = "SQL Safe Installation Unsuccessfull.";
+                    error = Constants.SafeUnsuccessfull;
                 }
             }
             else
@@ -626,7 +622,7 @@ namespace Installer_form_application.WizardSteps
                 {
                     if (SqlSafeHelper.CheckDashboardInstallation())
                     {
-                        setProgressStatus("Registering SQL Safe Backup with MELRETRO Dashboard");
+                        setProgressStatus(Constants.RegisterSqlSafe);
                         var reigstrationInstance = new SafeRegistration();
 
                         if (reigstrationInstance.RegisterSafe())
@@ -636,19 +632,19 @@ namespace Installer_form_application.WizardSteps
                         else
                         {
                             e.Result = false;
-                            error = "SQL Safe Registration Failed.";
+                            error = Constants.RegistrationFailed;
                         }
                     }
                     else
                     {
                         e.Result = false;
-                        error = "Melretro Dashboard installation Unsuccessfull";
+                        error = Constants.DashboardUnsuccessfull;
                     }
                 }
                 else
                 {
                     e.Result = false;
-                    error = "SQL Safe Installation Unsuccessfull.";
+                    error = Constants.SafeUnsuccessfull;
                 }
             }
             else
@@ -669,7 +665,7 @@ namespace Installer_form_application.WizardSteps
                             else
                             {
                                 e.Result = false;
-                                error = "SQL Safe Registration Failed.";
+                                error = Constants.RegistrationFailed;
                             }
                         }
                         else
@@ -680,7 +676,7 @@ namespace Installer_form_application.WizardSteps
                     else
                     {
                         e.Result = false;
-                        error = "SQL Safe Installation Unsuccessfull.";
+                        error = Constants.SafeUnsuccessfull;
                     }
                 }
                 else
@@ -694,7 +690,7 @@ namespace Installer_form_application.WizardSteps
                         else
                         {
                             e.Result = false;
-                            error = "Melretro Dashboard installation Unsuccessfull";
+                            error = Constants.DashboardUnsuccessfull;
                         }
                     }
                     else if (properties.installSettings.InstallBackupAgent)
@@ -728,47 +724,47 @@ namespace Installer_form_application.WizardSteps
             try
             {
                 /* For SQL Safe */
-                using (System.IO.StreamWriter writer = new System.IO.StreamWriter("SQLSafe_FirewallConfigurationInformation.txt"))
+                using (StreamWriter writer = new StreamWriter("SQLSafe_FirewallConfigurationInformation.txt"))
                 {
-                    string sqlsafeInformation = "---------- MELRETRO SQL SAFE BACKUP PORTS ----------";
+                    string firewallInformation = "---------- MELRETRO SQL SAFE BACKUP PORTS ----------";
 
-                    sqlsafeInformation += "\r\nThe SQL Safe services use specific ports to communicate to each other as well as other SQL Safe components.\r\n" +
+                    firewallInformation += "\r\nThe SQL Safe services use specific ports to communicate to each other as well as other SQL Safe components.\r\n" +
                                           "Ensure the following ports are avaiable:";
 
-                    sqlsafeInformation += "\r\n\r\n";
-                    sqlsafeInformation += "\r\n+------------------------------+--------------------+--------------------------+";
-                    sqlsafeInformation += "\r\n| Service                      |  Trusted Domains   |  Non-trusted Domains     |";
-                    sqlsafeInformation += "\r\n+------------------------------+--------------------+--------------------------+";
-                    sqlsafeInformation += "\r\n| SQL Safe Backup Service      |       5164         |           5165           |";
-                    sqlsafeInformation += "\r\n+------------------------------+--------------------+--------------------------+";
-                    sqlsafeInformation += "\r\n| SQL Safe Collection Service  |       9299         |           9299           |";
-                    sqlsafeInformation += "\r\n+------------------------------+--------------------+--------------------------+";
-                    sqlsafeInformation += "\r\n| SQL Safe Management Service  |       5162         |           5163           |";
-                    sqlsafeInformation += "\r\n+------------------------------+--------------------+--------------------------+";
-                    sqlsafeInformation += "\r\n| SQL Safe Rest Service        |       9998         |           9998           |";
-                    sqlsafeInformation += "\r\n+------------------------------+--------------------+--------------------------+";
-                    sqlsafeInformation += "\r\n";
-                    sqlsafeInformation += "\r\nSQL Safe automatically detects whether its components have been installed in trusted or non-trusted domains";
+                    firewallInformation += "\r\n\r\n";
+                    firewallInformation += "\r\n+------------------------------+--------------------+--------------------------+";
+                    firewallInformation += "\r\n| Service                      |  Trusted Domains   |  Non-trusted Domains     |";
+                    firewallInformation += "\r\n+------------------------------+--------------------+--------------------------+";
+                    firewallInformation += "\r\n| SQL Safe Backup Service      |       5164         |           5165           |";
+                    firewallInformation += "\r\n+------------------------------+--------------------+--------------------------+";
+                    firewallInformation += "\r\n| SQL Safe Collection Service  |       9299         |           9299           |";
+                    firewallInformation += "\r\n+------------------------------+--------------------+--------------------------+";
+                    firewallInformation += "\r\n| SQL Safe Management Service  |       5162         |           5163           |";
+                    firewallInformation += "\r\n+------------------------------+--------------------+--------------------------+";
+                    firewallInformation += "\r\n| SQL Safe Rest Service        |       9998         |           9998           |";
+                    firewallInformation += "\r\n+------------------------------+--------------------+--------------------------+";
+                    firewallInformation += "\r\n";
+                    firewallInformation += "\r\nSQL Safe automatically detects whether its components have been installed in trusted or non-trusted domains";
 
                     /* For Dashboard */
-                    sqlsafeInformation += "\r\n";
-                    sqlsafeInformation += "\r\n----------------- MELRETRO Dashboard Ports --------------------";
-                    sqlsafeInformation += "\r\nThe MELRETRO Dashboard services use specific ports for communication.";
-                    sqlsafeInformation += "\r\nEnsure the following ports are available:";
-                    sqlsafeInformation += "\r\n";
-                    sqlsafeInformation += "\r\n+-------------------------------------------------------+-----------+";
-                    sqlsafeInformation += "\r\n| Service                                               |    Port   |";
-                    sqlsafeInformation += "\r\n+-------------------------------------------------------+-----------+";
-                    sqlsafeInformation += "\r\n| MELRETRO Dashboard Core Service                          |    " + properties.DashboardOptions.CoreServicesPort + "   |";
-                    sqlsafeInformation += "\r\n+-------------------------------------------------------+-----------+";
-                    sqlsafeInformation += "\r\n| MELRETRO Dashboard Web Application Service (HTTP)        |    " + properties.DashboardOptions.WebAppServicePort + "   |";
-                    sqlsafeInformation += "\r\n+-------------------------------------------------------+-----------+";
-                    sqlsafeInformation += "\r\n| MELRETRO Dashboard Web Application Service (HTTPS)       |    " + properties.DashboardOptions.WebAppSSLPort + "   |";
-                    sqlsafeInformation += "\r\n+-------------------------------------------------------+-----------+";
-                    sqlsafeInformation += "\r\n| MELRETRO Dashboard Web Application Service (Monitor)     |    " + properties.DashboardOptions.WebAppMonitorPort + "   |";
-                    sqlsafeInformation += "\r\n+-------------------------------------------------------+-----------+";
+                    firewallInformation += "\r\n";
+                    firewallInformation += "\r\n----------------- MELRETRO Dashboard Ports --------------------";
+                    firewallInformation += "\r\nThe MELRETRO Dashboard services use specific ports for communication.";
+                    firewallInformation += "\r\nEnsure the following ports are available:";
+                    firewallInformation += "\r\n";
+                    firewallInformation += "\r\n+-------------------------------------------------------+-----------+";
+                    firewallInformation += "\r\n| Service                                               |    Port   |";
+                    firewallInformation += "\r\n+-------------------------------------------------------+-----------+";
+                    firewallInformation += "\r\n| MELRETRO Dashboard Core Service                          |    " + properties.DashboardOptions.CoreServicesPort + "   |";
+                    firewallInformation += "\r\n+-------------------------------------------------------+-----------+";
+                    firewallInformation += "\r\n| MELRETRO Dashboard Web Application Service (HTTP)        |    " + properties.DashboardOptions.WebAppServicePort + "   |";
+                    firewallInformation += "\r\n+-------------------------------------------------------+-----------+";
+                    firewallInformation += "\r\n| MELRETRO Dashboard Web Application Service (HTTPS)       |    " + properties.DashboardOptions.WebAppSSLPort + "   |";
+                    firewallInformation += "\r\n+-------------------------------------------------------+-----------+";
+                    firewallInformation += "\r\n| MELRETRO Dashboard Web Application Service (Monitor)     |    " + properties.DashboardOptions.WebAppMonitorPort + "   |";
+                    firewallInformation += "\r\n+-------------------------------------------------------+-----------+";
 
-                    writer.WriteLine(sqlsafeInformation);
+                    writer.WriteLine(firewallInformation);
                 }
             }
             catch (Exception)
