@@ -88,7 +88,7 @@ namespace Installer_form_application.WizardSteps
     {
       get
       {
-        return !this.installBackup || !this.installDashboard ? (!this.installDashboard && !this.installMgmt && !this.installAgent ? (!this.installBackup ? (BaseStep) new DescriptionStep() : (this.installDashboard && this.installMgmt && this.installAgent ? (BaseStep) new DescriptionStep() : (BaseStep) new DashboardCredentialsStep())) : (BaseStep) new DescriptionStep()) : (BaseStep) new DescriptionStep();
+        return !this.installBackup || !this.installDashboard ? (!this.installDashboard && !this.installMgmt && !this.installAgent ? (!this.installBackup ? new DescriptionStep() : (this.installDashboard && this.installMgmt && this.installAgent ? new DescriptionStep() : new DashboardCredentialsStep())) : new DescriptionStep()) : new DescriptionStep();
       }
     }
 
@@ -109,15 +109,15 @@ namespace Installer_form_application.WizardSteps
     public InstallCustomSetupStep(
       bool backInstalled,
       bool dashBordInstalled,
-      string showInstallSQLSafe,
-      string showInstallationStatus,
+      string safeStatusText,
+      string dashboardStatusText,
       bool isSQLSafeNew,
       bool isDashBoardNew,
       bool IsManagementServiceInstalled,
       bool IsManagementConsoleInstalled,
       bool IsBackupAgentInstalled,
-      string showInstallManagementService,
-      string showInstallBackupAgent,
+      string managementServiceStatusText,
+      string backupAgentStatusText,
       bool IsBackupAgentNew,
       bool IsManagementConsoleNew)
     {
@@ -125,15 +125,15 @@ namespace Installer_form_application.WizardSteps
       this._backInstalled = backInstalled;
       this._dashBordInstalled = dashBordInstalled;
       this.Name = nameof (InstallCustomSetupStep);
-      this.lblInstallSQLSafe.Text = showInstallSQLSafe;
-      this.lblInstallationStatus.Text = showInstallationStatus;
+      this.lblInstallSQLSafe.Text = safeStatusText;
+      this.lblInstallationStatus.Text = dashboardStatusText;
       this._IsSQLSafeNew = isSQLSafeNew;
       this._IsDashBoardNew = isDashBoardNew;
       this._IsManagementServiceInstalled = IsManagementServiceInstalled;
       this._IsManagementConsoleInstalled = IsManagementConsoleInstalled;
       this._IsBackupAgentInstalled = IsBackupAgentInstalled;
-      this.lblMangementService.Text = showInstallManagementService;
-      this.lblBachupAgent.Text = showInstallBackupAgent;
+      this.lblMangementService.Text = managementServiceStatusText;
+      this.lblBachupAgent.Text = backupAgentStatusText;
       this._IsBackupAgentNew = IsBackupAgentNew;
       this._IsManagementConsoleNew = IsManagementConsoleNew;
       this.SetLblHead("What you need to install MELRETRO SQL Safe Backup v");
@@ -217,7 +217,7 @@ namespace Installer_form_application.WizardSteps
     {
       if (IntPtr.Size == 8 && !Environment.Is64BitOperatingSystem)
       {
-        int num = (int) MessageBox.Show("This package is not supported by your computer. Please use a x86 installer to install the product", "MELRETRO SQL Safe Installer Information", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        MessageBox.Show(Constants.x64Installer, Constants.InstallerInfo, MessageBoxButtons.OK, MessageBoxIcon.Hand);
         this.SendClose();
       }
       try
@@ -228,37 +228,34 @@ namespace Installer_form_application.WizardSteps
       catch (CWFBaseException ex)
       {
         Log.Error("\n Introduction.Form1_Load() : Exception : " + ex.Message + "\nStack Trace : " + ex.StackTrace);
-        int num = (int) MessageBox.Show(ex.ErrorMessage, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        MessageBox.Show(ex.ErrorMessage, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         this.SendClose();
       }
     }
 
     private static bool ValidateIfDotNet20Installed()
     {
-      using (RegistryKey subKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "").OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\"))
+      using (RegistryKey ndpKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "").OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\"))
       {
-        foreach (string subKeyName in subKey.GetSubKeyNames())
+        foreach (string subKeyName in ndpKey.GetSubKeyNames())
         {
           if (subKeyName.StartsWith("v"))
           {
-            RegistryKey registryKey = subKey.OpenSubKey(subKeyName);
-            string str1 = (string) registryKey.GetValue("Version", (object) "");
-            registryKey.GetValue("SP", (object) "").ToString();
-            string str2 = registryKey.GetValue("Install", (object) "").ToString();
-            if (str1 != "")
+            RegistryKey versionKey = ndpKey.OpenSubKey(subKeyName);
+            string version = (string) versionKey.GetValue("Version", "");
+            string install = versionKey.GetValue("Install", "").ToString();
+            if (version != "")
             {
-              if (!(str2 == "1") || !str1.Contains("2.0"))
+              if (install != "1" || !version.Contains("2.0"))
                 continue;
               return true;
             }
-            foreach (string name in registryKey.GetSubKeyNames())
+            foreach (string name in versionKey.GetSubKeyNames())
             {
-              RegistryKey subKey1 = registryKey.OpenSubKey(name);
-              str1 = (string) subKey1.GetValue("Version", (object) "");
-              if (str1 != "")
-                subKey1.GetValue("SP", (object) "").ToString();
-              str2 = subKey1.GetValue("Install", (object) "").ToString();
-              if (str1 != "" && str2 == "1" && str1.Contains("2.0"))
+              RegistryKey childKey = versionKey.OpenSubKey(name);
+              version = (string) childKey.GetValue("Version", "");
+              install = childKey.GetValue("Install", "").ToString();
+              if (version != "" && install == "1" && version.Contains("2.0"))
                 return true;
             }
           }
@@ -283,7 +280,7 @@ namespace Installer_form_application.WizardSteps
       this.SendNextStep(this._nextStep);
     }
 
-    private void IntroductionStep_VisibleChanged(object sender, EventArgs e)
+    private void InstallCustomSetupStep_VisibleChanged(object sender, EventArgs e)
     {
       if (!this.Visible)
         return;
@@ -317,41 +314,41 @@ namespace Installer_form_application.WizardSteps
         stringBuilder.Append("the SQL Safe Management Console, ");
       if (this.checkBox_AgentCpomponents.Checked)
         stringBuilder.Append("the SQL Safe Backup Agent Components");
-      string str = stringBuilder.ToString().Trim();
-      str = str.TrimEnd(',');
-      if (str.LastIndexOf(",") != -1)
+      string componentList = stringBuilder.ToString().Trim();
+      componentList = componentList.TrimEnd(',');
+      if (componentList.LastIndexOf(",") != -1)
       {
-        int startIndex = str.LastIndexOf(",");
-        str = str.Insert(startIndex, " and").Replace("and,", "and");
+        int startIndex = componentList.LastIndexOf(",");
+        componentList = componentList.Insert(startIndex, " and").Replace("and,", "and");
       }
-      InstallationCancelStep.InstallComponent = string.IsNullOrWhiteSpace(str) ? string.Empty : "The wizard was interrupted before " + str + " could be completely installed.";
+      InstallationCancelStep.InstallComponent = string.IsNullOrWhiteSpace(componentList) ? string.Empty : "The wizard was interrupted before " + componentList + " could be completely installed.";
     }
 
     private void pictureBackupChecked_Click(object sender, EventArgs e)
     {
       this.checkBox_Backup.Checked = this._backInstalled || !this.checkBox_Backup.Checked;
-      this.checkBox_Backup_Clicked((object) this.checkBox_Backup, e);
+      this.checkBox_Backup_Clicked(this.checkBox_Backup, e);
       this.installBackup = this.checkBox_Backup.Checked;
     }
 
     private void pictureDashboardChecked_Click(object sender, EventArgs e)
     {
       this.checkBox_Dashboard.Checked = this._dashBordInstalled || !this.checkBox_Dashboard.Checked;
-      this.checkBox_Dashboard_Clicked((object) this.checkBox_Dashboard, e);
+      this.checkBox_Dashboard_Clicked(this.checkBox_Dashboard, e);
       this.installDashboard = this.checkBox_Dashboard.Checked;
     }
 
     private void pictureManagementConsoleChecked_Click(object sender, EventArgs e)
     {
       this.checkBox_ManagementConsole.Checked = this._IsManagementConsoleInstalled || !this.checkBox_ManagementConsole.Checked;
-      this.checkBox_ManagementConsole_Clicked((object) this.checkBox_ManagementConsole, e);
+      this.checkBox_ManagementConsole_Clicked(this.checkBox_ManagementConsole, e);
       this.installMgmt = this.checkBox_ManagementConsole.Checked;
     }
 
     private void pictureAgentComponentChecked_Click(object sender, EventArgs e)
     {
       this.checkBox_AgentCpomponents.Checked = this._IsBackupAgentInstalled || !this.checkBox_AgentCpomponents.Checked;
-      this.checkBox_AgentCpomponents_Clicked((object) this.checkBox_AgentCpomponents, e);
+      this.checkBox_AgentCpomponents_Clicked(this.checkBox_AgentCpomponents, e);
       this.installAgent = this.checkBox_AgentCpomponents.Checked;
     }
 
@@ -950,7 +947,7 @@ namespace Installer_form_application.WizardSteps
 
     private void infoBackup_MouseLeave(object sender, EventArgs e)
     {
-      this.toolTip_Backup.Hide((IWin32Window) this);
+      this.toolTip_Backup.Hide(this);
       this.pictureSafeBackupTooltip.Visible = false;
       this.tooltipSafeBackupText.Visible = false;
     }
@@ -964,7 +961,7 @@ namespace Installer_form_application.WizardSteps
 
     private void infoDashboard_MouseLeave(object sender, EventArgs e)
     {
-      this.toolTip_Dashboard.Hide((IWin32Window) this);
+      this.toolTip_Dashboard.Hide(this);
       this.pictureDashboardtooltip.Visible = false;
       this.tooltipDashboardText.Visible = false;
     }
@@ -978,7 +975,7 @@ namespace Installer_form_application.WizardSteps
 
     private void infoMgmtConsole_MouseLeave(object sender, EventArgs e)
     {
-      this.toolTip_MgmtConsole.Hide((IWin32Window) this);
+      this.toolTip_MgmtConsole.Hide(this);
       this.pictureMgmtConsoleTooltip.Visible = false;
       this.tooltipMgmtConsoleText.Visible = false;
     }
@@ -992,7 +989,7 @@ namespace Installer_form_application.WizardSteps
 
     private void infoAgentcomponents_MouseLeave(object sender, EventArgs e)
     {
-      this.toolTip_agentComponents.Hide((IWin32Window) this);
+      this.toolTip_agentComponents.Hide(this);
       this.pictureAgentComponentsTooltip.Visible = false;
       this.tooltipAgentComponentsText.Visible = false;
     }
@@ -1021,8 +1018,8 @@ namespace Installer_form_application.WizardSteps
 
     private void InitializeComponent()
     {
-      this.components = (IContainer) new Container();
-      ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof (InstallCustomSetupStep));
+      this.components = new Container();
+      ComponentResourceManager resources = new ComponentResourceManager(typeof (InstallCustomSetupStep));
       this.pictureAgentComponentChecked = new PictureBox();
       this.pictureManagementConsoleChecked = new PictureBox();
       this.pictureManagementConsole = new PictureBox();
@@ -1099,7 +1096,7 @@ namespace Installer_form_application.WizardSteps
       ((ISupportInitialize) this.pictureDashboardChecked).BeginInit();
       ((ISupportInitialize) this.pictureMgmtConsoleTooltip).BeginInit();
       this.SuspendLayout();
-      this.pictureAgentComponentChecked.Image = (Image) componentResourceManager.GetObject("pictureAgentComponentChecked.Image");
+      this.pictureAgentComponentChecked.Image = (Image) resources.GetObject("pictureAgentComponentChecked.Image");
       this.pictureAgentComponentChecked.Location = new Point(20, 307);
       this.pictureAgentComponentChecked.Name = "pictureAgentComponentChecked";
       this.pictureAgentComponentChecked.Size = new Size(12, 13);
@@ -1108,7 +1105,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureAgentComponentChecked.TabStop = false;
       this.pictureAgentComponentChecked.Visible = false;
       this.pictureAgentComponentChecked.Click += new EventHandler(this.pictureAgentComponentChecked_Click);
-      this.pictureManagementConsoleChecked.Image = (Image) componentResourceManager.GetObject("pictureManagementConsoleChecked.Image");
+      this.pictureManagementConsoleChecked.Image = (Image) resources.GetObject("pictureManagementConsoleChecked.Image");
       this.pictureManagementConsoleChecked.Location = new Point(20, 281);
       this.pictureManagementConsoleChecked.Name = "pictureManagementConsoleChecked";
       this.pictureManagementConsoleChecked.Size = new Size(12, 13);
@@ -1117,14 +1114,14 @@ namespace Installer_form_application.WizardSteps
       this.pictureManagementConsoleChecked.TabStop = false;
       this.pictureManagementConsoleChecked.Visible = false;
       this.pictureManagementConsoleChecked.Click += new EventHandler(this.pictureManagementConsoleChecked_Click);
-      this.pictureManagementConsole.Image = (Image) Properties.Resources.diagram_sql_safe_management_console5;
+      this.pictureManagementConsole.Image = Properties.Resources.diagram_sql_safe_management_console5;
       this.pictureManagementConsole.Location = new Point(20, 18);
       this.pictureManagementConsole.Name = "pictureManagementConsole";
       this.pictureManagementConsole.Size = new Size(510, 180);
       this.pictureManagementConsole.TabIndex = 2;
       this.pictureManagementConsole.TabStop = false;
       this.pictureManagementConsole.Visible = false;
-      this.pictureFull.BackgroundImage = (Image) Properties.Resources.diagram_full_final2;
+      this.pictureFull.BackgroundImage = Properties.Resources.diagram_full_final2;
       this.pictureFull.BackgroundImageLayout = ImageLayout.None;
       this.pictureFull.Location = new Point(20, 18);
       this.pictureFull.Name = "pictureFull";
@@ -1132,7 +1129,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureFull.TabIndex = 7;
       this.pictureFull.TabStop = false;
       this.pictureBackupNDashboard.BackgroundImageLayout = ImageLayout.None;
-      this.pictureBackupNDashboard.Image = (Image) Properties.Resources.diagram_sql_safe_backup_melretro_dashboard1;
+      this.pictureBackupNDashboard.Image = Properties.Resources.diagram_sql_safe_backup_melretro_dashboard1;
       this.pictureBackupNDashboard.Location = new Point(20, 18);
       this.pictureBackupNDashboard.Name = "pictureBackupNDashboard";
       this.pictureBackupNDashboard.Size = new Size(510, 180);
@@ -1140,7 +1137,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureBackupNDashboard.TabStop = false;
       this.pictureBackupNDashboard.Visible = false;
       this.pictureManagementConsoleAndAgent.BackgroundImageLayout = ImageLayout.None;
-      this.pictureManagementConsoleAndAgent.Image = (Image) Properties.Resources.Diagram_SQL_Safe_Windows_Agent;
+      this.pictureManagementConsoleAndAgent.Image = Properties.Resources.Diagram_SQL_Safe_Windows_Agent;
       this.pictureManagementConsoleAndAgent.Location = new Point(20, 18);
       this.pictureManagementConsoleAndAgent.Name = "pictureManagementConsoleAndAgent";
       this.pictureManagementConsoleAndAgent.Size = new Size(510, 180);
@@ -1148,14 +1145,14 @@ namespace Installer_form_application.WizardSteps
       this.pictureManagementConsoleAndAgent.TabStop = false;
       this.pictureManagementConsoleAndAgent.Visible = false;
       this.pictureManagementConsoleAgentAndDashboard.BackgroundImageLayout = ImageLayout.None;
-      this.pictureManagementConsoleAgentAndDashboard.Image = (Image) Properties.Resources.Diagram_sqlSafe_windowsAgent_Dashboard;
+      this.pictureManagementConsoleAgentAndDashboard.Image = Properties.Resources.Diagram_sqlSafe_windowsAgent_Dashboard;
       this.pictureManagementConsoleAgentAndDashboard.Location = new Point(20, 18);
       this.pictureManagementConsoleAgentAndDashboard.Name = "pictureManagementConsoleAgentAndDashboard";
       this.pictureManagementConsoleAgentAndDashboard.Size = new Size(510, 180);
       this.pictureManagementConsoleAgentAndDashboard.TabIndex = 17;
       this.pictureManagementConsoleAgentAndDashboard.TabStop = false;
       this.pictureManagementConsoleAgentAndDashboard.Visible = false;
-      this.pictureSafeNBackup.Image = (Image) Properties.Resources.diagram_sql_safe_backup1;
+      this.pictureSafeNBackup.Image = Properties.Resources.diagram_sql_safe_backup1;
       this.pictureSafeNBackup.Location = new Point(20, 18);
       this.pictureSafeNBackup.Name = "pictureSafeNBackup";
       this.pictureSafeNBackup.Size = new Size(510, 180);
@@ -1163,7 +1160,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureSafeNBackup.TabStop = false;
       this.pictureSafeNBackup.Visible = false;
       this.pictureAgentComponent.BackgroundImageLayout = ImageLayout.None;
-      this.pictureAgentComponent.Image = (Image) Properties.Resources.diagram_sql_safe_agent_components1;
+      this.pictureAgentComponent.Image = Properties.Resources.diagram_sql_safe_agent_components1;
       this.pictureAgentComponent.Location = new Point(20, 18);
       this.pictureAgentComponent.Name = "pictureAgentComponent";
       this.pictureAgentComponent.Size = new Size(510, 180);
@@ -1171,14 +1168,14 @@ namespace Installer_form_application.WizardSteps
       this.pictureAgentComponent.TabStop = false;
       this.pictureAgentComponent.Visible = false;
       this.pictureMelretroDashboard.BackgroundImageLayout = ImageLayout.None;
-      this.pictureMelretroDashboard.Image = (Image) Properties.Resources.diagram_melretro_dashboard1;
+      this.pictureMelretroDashboard.Image = Properties.Resources.diagram_melretro_dashboard1;
       this.pictureMelretroDashboard.Location = new Point(20, 18);
       this.pictureMelretroDashboard.Name = "pictureMelretroDashboard";
       this.pictureMelretroDashboard.Size = new Size(510, 180);
       this.pictureMelretroDashboard.TabIndex = 3;
       this.pictureMelretroDashboard.TabStop = false;
       this.pictureMelretroDashboard.Visible = false;
-      this.infoAgentComponents.Image = (Image) Properties.Resources.infon;
+      this.infoAgentComponents.Image = Properties.Resources.infon;
       this.infoAgentComponents.Location = new Point(212, 305);
       this.infoAgentComponents.Name = "infoAgentComponents";
       this.infoAgentComponents.Size = new Size(20, 20);
@@ -1187,7 +1184,7 @@ namespace Installer_form_application.WizardSteps
       this.infoAgentComponents.TabStop = false;
       this.infoAgentComponents.MouseLeave += new EventHandler(this.infoAgentcomponents_MouseLeave);
       this.infoAgentComponents.MouseHover += new EventHandler(this.infoAgentComponents_MouseHover);
-      this.infoMgmtConsole.Image = (Image) Properties.Resources.infon;
+      this.infoMgmtConsole.Image = Properties.Resources.infon;
       this.infoMgmtConsole.Location = new Point(229, 279);
       this.infoMgmtConsole.Name = "infoMgmtConsole";
       this.infoMgmtConsole.Size = new Size(20, 20);
@@ -1212,7 +1209,7 @@ namespace Installer_form_application.WizardSteps
       this.checkBox_ManagementConsole.TabIndex = 5;
       this.checkBox_ManagementConsole.UseVisualStyleBackColor = true;
       this.checkBox_ManagementConsole.Click += new EventHandler(this.checkBox_ManagementConsole_Clicked);
-      this.infoDashboard.Image = (Image) Properties.Resources.infon;
+      this.infoDashboard.Image = Properties.Resources.infon;
       this.infoDashboard.Location = new Point(151, 252);
       this.infoDashboard.Name = "infoDashboard";
       this.infoDashboard.Size = new Size(20, 20);
@@ -1221,7 +1218,7 @@ namespace Installer_form_application.WizardSteps
       this.infoDashboard.TabStop = false;
       this.infoDashboard.MouseLeave += new EventHandler(this.infoDashboard_MouseLeave);
       this.infoDashboard.MouseHover += new EventHandler(this.infoDashboard_MouseHover);
-      this.infoBackup.Image = (Image) Properties.Resources.infon;
+      this.infoBackup.Image = Properties.Resources.infon;
       this.infoBackup.Location = new Point(151, 225);
       this.infoBackup.Name = "infoBackup";
       this.infoBackup.Size = new Size(20, 20);
@@ -1267,7 +1264,7 @@ namespace Installer_form_application.WizardSteps
       this.lblSafeMgmtConsole.Text = "SQL Safe Management Console";
       this.lblSafeMgmtConsole.UseCompatibleTextRendering = true;
       this.panel1.BackColor = Color.FromArgb(243, 243, 243);
-      this.panel1.Controls.Add((Control) this.linkLabel2);
+      this.panel1.Controls.Add(this.linkLabel2);
       this.panel1.Location = new Point(0, 0);
       this.panel1.Name = "panel1";
       this.panel1.Size = new Size(569, 64);
@@ -1284,54 +1281,54 @@ namespace Installer_form_application.WizardSteps
       this.linkLabel2.TabIndex = 0;
       this.linkLabel2.Text = "What features do you want to install?";
       this.linkLabel2.UseCompatibleTextRendering = true;
-      this.panel2.Controls.Add((Control) this.pictureDashboardNAgent);
-      this.panel2.Controls.Add((Control) this.tooltipSafeBackupText);
-      this.panel2.Controls.Add((Control) this.pictureManagementConsole);
-      this.panel2.Controls.Add((Control) this.pictureMelretroDashboard);
-      this.panel2.Controls.Add((Control) this.pictureAgentComponent);
-      this.panel2.Controls.Add((Control) this.pictureSafeNBackup);
-      this.panel2.Controls.Add((Control) this.pictureBackupNDashboard);
-      this.panel2.Controls.Add((Control) this.pictureFull);
-      this.panel2.Controls.Add((Control) this.pictureDashboardNMgmtConsole);
-      this.panel2.Controls.Add((Control) this.tooltipDashboardText);
-      this.panel2.Controls.Add((Control) this.pictureSafeBackupTooltip);
-      this.panel2.Controls.Add((Control) this.tooltipAgentComponentsText);
-      this.panel2.Controls.Add((Control) this.tooltipMgmtConsoleText);
-      this.panel2.Controls.Add((Control) this.linkLabel3);
-      this.panel2.Controls.Add((Control) this.pictureDashboardtooltip);
-      this.panel2.Controls.Add((Control) this.pictureCustomTnCChecked);
-      this.panel2.Controls.Add((Control) this.pictureAgentComponentsTooltip);
-      this.panel2.Controls.Add((Control) this.pictureBackupChecked);
-      this.panel2.Controls.Add((Control) this.checkBox_Backup);
-      this.panel2.Controls.Add((Control) this.pictureDashboardChecked);
-      this.panel2.Controls.Add((Control) this.checkBox_Dashboard);
-      this.panel2.Controls.Add((Control) this.lblCustomTnCDesc);
-      this.panel2.Controls.Add((Control) this.pictureMgmtConsoleTooltip);
-      this.panel2.Controls.Add((Control) this.checkBoxCustomTnC);
-      this.panel2.Controls.Add((Control) this.panel3);
-      this.panel2.Controls.Add((Control) this.lblAgentComponents);
-      this.panel2.Controls.Add((Control) this.infoAgentComponents);
-      this.panel2.Controls.Add((Control) this.pictureAgentComponentChecked);
-      this.panel2.Controls.Add((Control) this.lblSafeMgmtConsole);
-      this.panel2.Controls.Add((Control) this.checkBox_AgentCpomponents);
-      this.panel2.Controls.Add((Control) this.infoMgmtConsole);
-      this.panel2.Controls.Add((Control) this.lblBackup);
-      this.panel2.Controls.Add((Control) this.pictureManagementConsoleChecked);
-      this.panel2.Controls.Add((Control) this.checkBox_ManagementConsole);
-      this.panel2.Controls.Add((Control) this.infoBackup);
-      this.panel2.Controls.Add((Control) this.infoDashboard);
-      this.panel2.Controls.Add((Control) this.lblDashboard);
-      this.panel2.Controls.Add((Control) this.pictureManagementConsoleAndAgent);
-      this.panel2.Controls.Add((Control) this.pictureManagementConsoleAgentAndDashboard);
-      this.panel2.Controls.Add((Control) this.lblInstallationStatus);
-      this.panel2.Controls.Add((Control) this.lblInstallSQLSafe);
-      this.panel2.Controls.Add((Control) this.lblBachupAgent);
-      this.panel2.Controls.Add((Control) this.lblMangementService);
+      this.panel2.Controls.Add(this.pictureDashboardNAgent);
+      this.panel2.Controls.Add(this.tooltipSafeBackupText);
+      this.panel2.Controls.Add(this.pictureManagementConsole);
+      this.panel2.Controls.Add(this.pictureMelretroDashboard);
+      this.panel2.Controls.Add(this.pictureAgentComponent);
+      this.panel2.Controls.Add(this.pictureSafeNBackup);
+      this.panel2.Controls.Add(this.pictureBackupNDashboard);
+      this.panel2.Controls.Add(this.pictureFull);
+      this.panel2.Controls.Add(this.pictureDashboardNMgmtConsole);
+      this.panel2.Controls.Add(this.tooltipDashboardText);
+      this.panel2.Controls.Add(this.pictureSafeBackupTooltip);
+      this.panel2.Controls.Add(this.tooltipAgentComponentsText);
+      this.panel2.Controls.Add(this.tooltipMgmtConsoleText);
+      this.panel2.Controls.Add(this.linkLabel3);
+      this.panel2.Controls.Add(this.pictureDashboardtooltip);
+      this.panel2.Controls.Add(this.pictureCustomTnCChecked);
+      this.panel2.Controls.Add(this.pictureAgentComponentsTooltip);
+      this.panel2.Controls.Add(this.pictureBackupChecked);
+      this.panel2.Controls.Add(this.checkBox_Backup);
+      this.panel2.Controls.Add(this.pictureDashboardChecked);
+      this.panel2.Controls.Add(this.checkBox_Dashboard);
+      this.panel2.Controls.Add(this.lblCustomTnCDesc);
+      this.panel2.Controls.Add(this.pictureMgmtConsoleTooltip);
+      this.panel2.Controls.Add(this.checkBoxCustomTnC);
+      this.panel2.Controls.Add(this.panel3);
+      this.panel2.Controls.Add(this.lblAgentComponents);
+      this.panel2.Controls.Add(this.infoAgentComponents);
+      this.panel2.Controls.Add(this.pictureAgentComponentChecked);
+      this.panel2.Controls.Add(this.lblSafeMgmtConsole);
+      this.panel2.Controls.Add(this.checkBox_AgentCpomponents);
+      this.panel2.Controls.Add(this.infoMgmtConsole);
+      this.panel2.Controls.Add(this.lblBackup);
+      this.panel2.Controls.Add(this.pictureManagementConsoleChecked);
+      this.panel2.Controls.Add(this.checkBox_ManagementConsole);
+      this.panel2.Controls.Add(this.infoBackup);
+      this.panel2.Controls.Add(this.infoDashboard);
+      this.panel2.Controls.Add(this.lblDashboard);
+      this.panel2.Controls.Add(this.pictureManagementConsoleAndAgent);
+      this.panel2.Controls.Add(this.pictureManagementConsoleAgentAndDashboard);
+      this.panel2.Controls.Add(this.lblInstallationStatus);
+      this.panel2.Controls.Add(this.lblInstallSQLSafe);
+      this.panel2.Controls.Add(this.lblBachupAgent);
+      this.panel2.Controls.Add(this.lblMangementService);
       this.panel2.Location = new Point(0, 64);
       this.panel2.Name = "panel2";
       this.panel2.Size = new Size(569, 422);
       this.panel2.TabIndex = 1;
-      this.pictureDashboardNAgent.BackgroundImage = (Image) Properties.Resources.diagram_melretro_dashboard_agent_components;
+      this.pictureDashboardNAgent.BackgroundImage = Properties.Resources.diagram_melretro_dashboard_agent_components;
       this.pictureDashboardNAgent.BackgroundImageLayout = ImageLayout.None;
       this.pictureDashboardNAgent.Location = new Point(20, 18);
       this.pictureDashboardNAgent.Name = "pictureDashboardNAgent";
@@ -1348,7 +1345,7 @@ namespace Installer_form_application.WizardSteps
       this.tooltipSafeBackupText.TabIndex = 1;
       this.tooltipSafeBackupText.Text = "SQL Safe Backup is the primary Windows application that includes the desktop management console, the repository database, various services, and the engine for the web console.";
       this.tooltipSafeBackupText.Visible = false;
-      this.pictureDashboardNMgmtConsole.BackgroundImage = (Image) Properties.Resources.diagram_melretro_dashboard_management_console;
+      this.pictureDashboardNMgmtConsole.BackgroundImage = Properties.Resources.diagram_melretro_dashboard_management_console;
       this.pictureDashboardNMgmtConsole.BackgroundImageLayout = ImageLayout.None;
       this.pictureDashboardNMgmtConsole.Location = new Point(20, 18);
       this.pictureDashboardNMgmtConsole.Name = "pictureDashboardNMgmtConsole";
@@ -1365,9 +1362,9 @@ namespace Installer_form_application.WizardSteps
       this.tooltipDashboardText.Padding = new Padding(3);
       this.tooltipDashboardText.Size = new Size(229, 128);
       this.tooltipDashboardText.TabIndex = 9;
-      this.tooltipDashboardText.Text = componentResourceManager.GetString("tooltipDashboardText.Text");
+      this.tooltipDashboardText.Text = resources.GetString("tooltipDashboardText.Text");
       this.tooltipDashboardText.Visible = false;
-      this.pictureSafeBackupTooltip.BackgroundImage = (Image) Properties.Resources.tooltip;
+      this.pictureSafeBackupTooltip.BackgroundImage = Properties.Resources.tooltip;
       this.pictureSafeBackupTooltip.BackgroundImageLayout = ImageLayout.None;
       this.pictureSafeBackupTooltip.Location = new Point(172, 189);
       this.pictureSafeBackupTooltip.Name = "pictureSafeBackupTooltip";
@@ -1383,7 +1380,7 @@ namespace Installer_form_application.WizardSteps
       this.tooltipAgentComponentsText.RightToLeft = RightToLeft.No;
       this.tooltipAgentComponentsText.Size = new Size(211, 125);
       this.tooltipAgentComponentsText.TabIndex = 11;
-      this.tooltipAgentComponentsText.Text = componentResourceManager.GetString("tooltipAgentComponentsText.Text");
+      this.tooltipAgentComponentsText.Text = resources.GetString("tooltipAgentComponentsText.Text");
       this.tooltipAgentComponentsText.Visible = false;
       this.tooltipMgmtConsoleText.BackColor = Color.FromArgb(34, 29, 22);
       this.tooltipMgmtConsoleText.Font = new Font("Microsoft Sans Serif", 9f);
@@ -1405,7 +1402,7 @@ namespace Installer_form_application.WizardSteps
       this.linkLabel3.TabStop = true;
       this.linkLabel3.Text = "End User Agreement";
       this.linkLabel3.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel3_LinkClicked);
-      this.pictureDashboardtooltip.BackgroundImage = (Image) Properties.Resources.tooltip1;
+      this.pictureDashboardtooltip.BackgroundImage = Properties.Resources.tooltip1;
       this.pictureDashboardtooltip.BackgroundImageLayout = ImageLayout.None;
       this.pictureDashboardtooltip.Location = new Point(173, 207);
       this.pictureDashboardtooltip.Name = "pictureDashboardtooltip";
@@ -1413,7 +1410,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureDashboardtooltip.TabIndex = 13;
       this.pictureDashboardtooltip.TabStop = false;
       this.pictureDashboardtooltip.Visible = false;
-      this.pictureCustomTnCChecked.BackgroundImage = (Image) Properties.Resources.chk_box_1_enabled;
+      this.pictureCustomTnCChecked.BackgroundImage = Properties.Resources.chk_box_1_enabled;
       this.pictureCustomTnCChecked.Location = new Point(20, 370);
       this.pictureCustomTnCChecked.Name = "pictureCustomTnCChecked";
       this.pictureCustomTnCChecked.Size = new Size(12, 12);
@@ -1421,7 +1418,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureCustomTnCChecked.TabStop = false;
       this.pictureCustomTnCChecked.Visible = false;
       this.pictureCustomTnCChecked.Click += new EventHandler(this.pictureCustomTnCChecked_Click);
-      this.pictureAgentComponentsTooltip.BackgroundImage = (Image) Properties.Resources.tooltip1;
+      this.pictureAgentComponentsTooltip.BackgroundImage = Properties.Resources.tooltip1;
       this.pictureAgentComponentsTooltip.BackgroundImageLayout = ImageLayout.None;
       this.pictureAgentComponentsTooltip.Location = new Point(230, 260);
       this.pictureAgentComponentsTooltip.Name = "pictureAgentComponentsTooltip";
@@ -1429,7 +1426,7 @@ namespace Installer_form_application.WizardSteps
       this.pictureAgentComponentsTooltip.TabIndex = 14;
       this.pictureAgentComponentsTooltip.TabStop = false;
       this.pictureAgentComponentsTooltip.Visible = false;
-      this.pictureBackupChecked.BackgroundImage = (Image) Properties.Resources.chk_box_1_enabled;
+      this.pictureBackupChecked.BackgroundImage = Properties.Resources.chk_box_1_enabled;
       this.pictureBackupChecked.Location = new Point(20, 228);
       this.pictureBackupChecked.Name = "pictureBackupChecked";
       this.pictureBackupChecked.Size = new Size(12, 12);
@@ -1444,7 +1441,7 @@ namespace Installer_form_application.WizardSteps
       this.checkBox_Backup.TabIndex = 1;
       this.checkBox_Backup.UseVisualStyleBackColor = true;
       this.checkBox_Backup.Click += new EventHandler(this.checkBox_Backup_Clicked);
-      this.pictureDashboardChecked.BackgroundImage = (Image) Properties.Resources.chk_box_1_enabled;
+      this.pictureDashboardChecked.BackgroundImage = Properties.Resources.chk_box_1_enabled;
       this.pictureDashboardChecked.Location = new Point(20, 254);
       this.pictureDashboardChecked.Name = "pictureDashboardChecked";
       this.pictureDashboardChecked.Size = new Size(12, 12);
@@ -1471,7 +1468,7 @@ namespace Installer_form_application.WizardSteps
       this.lblCustomTnCDesc.TabIndex = 15;
       this.lblCustomTnCDesc.Text = "I accept the Terms and Conditions of the ";
       this.lblCustomTnCDesc.UseCompatibleTextRendering = true;
-      this.pictureMgmtConsoleTooltip.BackgroundImage = (Image) Properties.Resources.tooltip;
+      this.pictureMgmtConsoleTooltip.BackgroundImage = Properties.Resources.tooltip;
       this.pictureMgmtConsoleTooltip.BackgroundImageLayout = ImageLayout.None;
       this.pictureMgmtConsoleTooltip.Location = new Point(249, 242);
       this.pictureMgmtConsoleTooltip.Name = "pictureMgmtConsoleTooltip";
@@ -1560,13 +1557,13 @@ namespace Installer_form_application.WizardSteps
       this.toolTip_agentComponents.ForeColor = Color.White;
       this.toolTip_agentComponents.IsBalloon = true;
       this.AutoScaleDimensions = new SizeF(6f, 13f);
-      this.Controls.Add((Control) this.panel2);
-      this.Controls.Add((Control) this.panel1);
+      this.Controls.Add(this.panel2);
+      this.Controls.Add(this.panel1);
       this.Name = nameof (InstallCustomSetupStep);
       this.Size = new Size(1248, 486);
       this.Load += new EventHandler(this.InstallCustomSetupStep_Load);
-      this.Controls.SetChildIndex((Control) this.panel1, 0);
-      this.Controls.SetChildIndex((Control) this.panel2, 0);
+      this.Controls.SetChildIndex(this.panel1, 0);
+      this.Controls.SetChildIndex(this.panel2, 0);
       ((ISupportInitialize) this.pictureAgentComponentChecked).EndInit();
       ((ISupportInitialize) this.pictureManagementConsoleChecked).EndInit();
       ((ISupportInitialize) this.pictureManagementConsole).EndInit();
