@@ -4,13 +4,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using TracerX;
 using Installer_form_application.Common;
-using CWFInstallerService;
 
 namespace Installer_form_application.WizardSteps
 {
     public class ManagementServiceAuthStep : BaseStep
     {
-        private SQLAuthID newscrn;
+        private SQLAuthID authScreen;
         private BaseStep _nextStep => new SummaryStep();
         public override ButtonsTypes.NextBtnType NextBtn => ButtonsTypes.NextBtnType.Next;
         public override ButtonsTypes.BackBtnType BackBtn => ButtonsTypes.BackBtnType.Back;
@@ -29,7 +28,7 @@ namespace Installer_form_application.WizardSteps
        
         public ManagementServiceAuthStep()
         {
-            Name = "ManagementServiceAuthStep";
+            Name = Constants.ManagementServiceAuthStep;
             
             InitializeComponent();
             buttonChange.Visible = false;
@@ -107,18 +106,6 @@ namespace Installer_form_application.WizardSteps
         {
             if (radioMgmtSQlAuth.Checked)
             {
-                if (properties.SQLsafeOptions.Repository.InstanceName == "(local)")
-                {
-                    _ = System.Environment.MachineName;
-                }
-                else
-                {
-                    _ = properties.SQLsafeOptions.Repository.InstanceName;
-                }
-            }
-
-            if (radioMgmtSQlAuth.Checked)
-            {
                 properties.SQLsafeOptions.ManagementService.SQLAuth = true;
             }
             else
@@ -132,9 +119,9 @@ namespace Installer_form_application.WizardSteps
 
         private void buttonChange_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            newscrn = new SQLAuthID(this, RepoType.ManagementService);
-            newscrn.StartPosition = FormStartPosition.CenterParent;
-            newscrn.ShowDialog(ParentForm);
+            authScreen = new SQLAuthID(this, RepoType.ManagementService);
+            authScreen.StartPosition = FormStartPosition.CenterParent;
+            authScreen.ShowDialog(ParentForm);
         }
 
         protected override void Dispose(bool disposing)

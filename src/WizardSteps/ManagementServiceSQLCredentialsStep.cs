@@ -1,15 +1,13 @@
 using System;
 using System.ComponentModel;
-using System.Data.SqlClient;
 using System.Drawing;
 using System.Windows.Forms;
-using System.DirectoryServices.AccountManagement;
 using Installer_form_application.CustomControls;
 using Installer_form_application.Common;
 
 namespace Installer_form_application.WizardSteps
 {
-    public class ManagementServiceSQLCredentialsStep : Installer_form_application.WizardSteps.BaseStep
+    public class ManagementServiceSQLCredentialsStep : BaseStep
     {
         private IContainer components;
         private CheckBox checkBoxSQLAuth;
@@ -29,8 +27,8 @@ namespace Installer_form_application.WizardSteps
         public ManagementServiceSQLCredentialsStep()
         {
             InitializeComponent();
-            this.Name = "ManagementServiceSQLCredentialsStep";
-            this.Text = Installer_form_application.Constants.SQLsafeSetup;
+            this.Name = Constants.ManagementServiceSQLCredentialsStep;
+            this.Text = Constants.SQLsafeSetup;
             SetLblHead("Management Service SQL Server Authentication");
         }
 
@@ -57,7 +55,7 @@ namespace Installer_form_application.WizardSteps
             }
             base.BackButtonClicked();
         }
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonChange_Click(object sender, EventArgs e)
         {
         }
 
@@ -93,7 +91,7 @@ namespace Installer_form_application.WizardSteps
         {
 
             string DBServer;
-            bool authType = true;
+            bool sqlAuth = true;
 
             bool clusterServer = false;
 
@@ -108,7 +106,7 @@ namespace Installer_form_application.WizardSteps
                 try
                 {
                     if (!properties.installSettings.NoValidationRequired)
-                        CWFInstallerService.Validator.ValidateRepositoryConnection(DBServer, properties.SQLsafeOptions.Repository.DatabaseName, authType, properties.SQLsafeOptions.ManagementService.SQLUsername, properties.SQLsafeOptions.ManagementService.SQLPassword, clusterServer, ref properties.SQLsafeOptions.Repository.dbExists, "Melretro SQL Safe");
+                        CWFInstallerService.Validator.ValidateRepositoryConnection(DBServer, properties.SQLsafeOptions.Repository.DatabaseName, sqlAuth, properties.SQLsafeOptions.ManagementService.SQLUsername, properties.SQLsafeOptions.ManagementService.SQLPassword, clusterServer, ref properties.SQLsafeOptions.Repository.dbExists, "Melretro SQL Safe");
                 }
                 catch (CWFInstallerService.CWFBaseException ex)
                 {
@@ -198,7 +196,7 @@ namespace Installer_form_application.WizardSteps
             this.buttonChange.TabIndex = 1;
             this.buttonChange.Text = "Change";
             this.buttonChange.UseVisualStyleBackColor = false;
-            this.buttonChange.Click += new EventHandler(this.button1_Click);
+            this.buttonChange.Click += new EventHandler(this.buttonChange_Click);
             this.buttonChange.MouseEnter += new EventHandler(this.buttonChange_MouseEnter);
             this.buttonChange.MouseLeave += new EventHandler(this.buttonChange_MouseLeave);
             // 
