@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the installer on a stand-in Windows machine (test scaffolding, see ../shared/DESIGN.md): builds it and the
+# Starts the installer on a stand-in Windows machine (test scaffolding): builds it and the
 # stand-ins (incrementally); keeps the machine's state (Mono registry, account rights, SQL Server data, the Dashboard's products)
 # in MACHINE_DIR (default <repo>/.machine); starts the Dashboard REST stand-in (DASHBOARD_PORT, DASHBOARD_USER,
 # DASHBOARD_PASSWORD) and the SQL Server stand-in (SQLSERVER_PORT); runs the program from its folder on the stand-in

@@ -1,7 +1,7 @@
 # Stand-in for the Windows host the installer runs on (sourced by stubs/run.sh and tests/run-tests.sh; not product code).
 # windows-host.sh STATE_DIR PROGRAM_DIR: HKLM in STATE_DIR/registry with Windows' Uninstall key, account rights in
 # STATE_DIR/lsa_rights.txt, msiexec on PATH, the "C:\" drive in the program folder, the program folder as "<bin>\",
-# and, in the program folder, links to the setups the program extracts at start (see ../shared/DESIGN.md).
+# and, in the program folder, links to the setups the program extracts at start (see README.md).
 export MONO_REGISTRY_PATH="$1/registry"
 export LSA_RIGHTS_FILE="$1/lsa_rights.txt"
 export PATH="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)/Setups:$PATH"

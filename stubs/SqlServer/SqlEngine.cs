@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL Server's query engine and the SQL Safe repository procedures: the statements the installer sends (stubs/, not product code)
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -78,30 +79,30 @@ namespace SqlServerStandIn
         }
 
         // An RPC request (after ALL_HEADERS): a procedure by name or by id (10 = sp_executesql) and its parameters.
-        public void ExecuteRpc(byte[] p, int pos, TokenWriter w)
+        public void ExecuteRpc(byte[] payload, int pos, TokenWriter w)
         {
             string name;
-            int nameLength = BitConverter.ToUInt16(p, pos);
+            int nameLength = BitConverter.ToUInt16(payload, pos);
             pos += 2;
             if (nameLength == 0xFFFF)
             {
-                int procId = BitConverter.ToUInt16(p, pos);
+                int procId = BitConverter.ToUInt16(payload, pos);
                 name = procId == 10 ? "sp_executesql" : "(procedure id " + procId + ")";
                 pos += 2;
             }
             else
             {
-                name = Encoding.Unicode.GetString(p, pos, nameLength * 2);
+                name = Encoding.Unicode.GetString(payload, pos, nameLength * 2);
                 pos += nameLength * 2;
             }
             pos += 2;
             List<KeyValuePair<string, object>> parameters = new List<KeyValuePair<string, object>>();
-            while (pos < p.Length && p[pos] != 0x80 && p[pos] != 0xFF)
+            while (pos < payload.Length && payload[pos] != 0x80 && payload[pos] != 0xFF)
             {
-                int length = p[pos++];
-                string parameterName = Encoding.Unicode.GetString(p, pos, length * 2);
+                int length = payload[pos++];
+                string parameterName = Encoding.Unicode.GetString(payload, pos, length * 2);
                 pos += length * 2 + 1;
-                parameters.Add(new KeyValuePair<string, object>(parameterName, ReadValue(p, ref pos)));
+                parameters.Add(new KeyValuePair<string, object>(parameterName, ReadValue(payload, ref pos)));
             }
             try
             {
@@ -151,7 +152,7 @@ namespace SqlServerStandIn
                 // No WHERE: every database; "WHERE name = x": the one named x (none when x is NULL).
                 wanted = m.Groups["literal"].Success ? m.Groups["literal"].Value.Replace("''", "'") : wanted;
                 bool all = !m.Groups["literal"].Success && !m.Groups["variable"].Success;
-                return new ResultSet(new[] { new Column("name", ColumnType.NVarChar) }, _store.DatabaseNames()
+                return new ResultSet(new[] { new Column("name", SqlDbType.NVarChar) }, _store.DatabaseNames()
                     .Where(n => all || (wanted is string && n.Equals(((string)wanted).TrimEnd(' '), StringComparison.OrdinalIgnoreCase)))
                     .Select(n => new object[] { n }));
             }
@@ -172,8 +173,8 @@ namespace SqlServerStandIn
         private ResultSet Procedure(string name, Dictionary<string, object> arguments)
         {
             Database db = _database;
-            Column version = new Column("", ColumnType.NVarChar);
-            Column key = new Column("license_key", ColumnType.NVarChar);
+            Column version = new Column("", SqlDbType.NVarChar);
+            Column key = new Column("license_key", SqlDbType.NVarChar);
             switch (db.IsRepository ? BareName(name).ToLowerInvariant() : "")
             {
                 case "sp_repositoryversion":
@@ -181,9 +182,9 @@ namespace SqlServerStandIn
                 case "ms_getcentralizedlicensekeys":
                     return new ResultSet(new[] { key }, _store.CentralizedKeys(db).Select(k => new object[] { k }));
                 case "ms_getallinstancelicenseinfo":
-                    return new ResultSet(new[] { new Column("instance_id", ColumnType.Int), new Column("instance_name", ColumnType.NVarChar), new Column("licensed", ColumnType.Bit) }, db.Instances);
+                    return new ResultSet(new[] { new Column("instance_id", SqlDbType.Int), new Column("instance_name", SqlDbType.NVarChar), new Column("licensed", SqlDbType.Bit) }, db.Instances);
                 case "mc_getlicenses":
-                    return new ResultSet(new[] { key, new Column("server_instance", ColumnType.NVarChar) }, db.Licenses);
+                    return new ResultSet(new[] { key, new Column("server_instance", SqlDbType.NVarChar) }, db.Licenses);
                 case "ms_addcentralizedlicensekey":
                     object value;
                     if (!arguments.TryGetValue("@license_key", out value) || !(value is string))
@@ -240,26 +241,26 @@ namespace SqlServerStandIn
         }
 
         // A parameter value (TYPE_INFO, then the value) of the types SqlClient sends for strings (nvarchar, nvarchar(max), ntext), ints and bits.
-        private static object ReadValue(byte[] p, ref int pos)
+        private static object ReadValue(byte[] payload, ref int pos)
         {
-            byte type = p[pos++];
+            byte type = payload[pos++];
             if (type == 0xE7 || type == 0xEF)
             {
                 // NVARCHAR / NCHAR: max length, collation, then a USHORT length (0xFFFF = NULL) or, for nvarchar(max), PLP chunks.
-                int max = BitConverter.ToUInt16(p, pos);
+                int max = BitConverter.ToUInt16(payload, pos);
                 pos += 7;
                 if (max != 0xFFFF)
                 {
-                    int length = BitConverter.ToUInt16(p, pos);
+                    int length = BitConverter.ToUInt16(payload, pos);
                     pos += 2 + (length == 0xFFFF ? 0 : length);
-                    return length == 0xFFFF ? null : Encoding.Unicode.GetString(p, pos - length, length);
+                    return length == 0xFFFF ? null : Encoding.Unicode.GetString(payload, pos - length, length);
                 }
-                bool isNull = BitConverter.ToUInt64(p, pos) == ulong.MaxValue;
+                bool isNull = BitConverter.ToUInt64(payload, pos) == ulong.MaxValue;
                 pos += 8;
                 StringBuilder text = new StringBuilder();
-                for (int chunk = isNull ? 0 : BitConverter.ToInt32(p, pos); chunk != 0; chunk = BitConverter.ToInt32(p, pos))
+                for (int chunk = isNull ? 0 : BitConverter.ToInt32(payload, pos); chunk != 0; chunk = BitConverter.ToInt32(payload, pos))
                 {
-                    text.Append(Encoding.Unicode.GetString(p, pos + 4, chunk));
+                    text.Append(Encoding.Unicode.GetString(payload, pos + 4, chunk));
                     pos += 4 + chunk;
                 }
                 pos += isNull ? 0 : 4;
@@ -268,14 +269,14 @@ namespace SqlServerStandIn
             if (type == 0x63)
             {
                 // NTEXT (sp_executesql statements over 4000 characters): max length, collation, then an INT length (-1 = NULL).
-                int length = BitConverter.ToInt32(p, pos + 9);
+                int length = BitConverter.ToInt32(payload, pos + 9);
                 pos += 13 + Math.Max(length, 0);
-                return length < 0 ? null : Encoding.Unicode.GetString(p, pos - length, length);
+                return length < 0 ? null : Encoding.Unicode.GetString(payload, pos - length, length);
             }
             if (type == 0x26 || type == 0x68)
             {
                 // INTN / BITN: max length, then a BYTE length (0 = NULL) and the value.
-                int length = p[pos + 1];
+                int length = payload[pos + 1];
                 pos += 2 + length;
                 if (length == 0)
                 {
@@ -283,9 +284,9 @@ namespace SqlServerStandIn
                 }
                 if (type == 0x68)
                 {
-                    return p[pos - 1] != 0;
+                    return payload[pos - 1] != 0;
                 }
-                return length == 8 ? BitConverter.ToInt64(p, pos - 8) : length == 4 ? BitConverter.ToInt32(p, pos - 4) : length == 2 ? BitConverter.ToInt16(p, pos - 2) : (object)(int)p[pos - 1];
+                return length == 8 ? BitConverter.ToInt64(payload, pos - 8) : length == 4 ? BitConverter.ToInt32(payload, pos - 4) : length == 2 ? BitConverter.ToInt16(payload, pos - 2) : (object)(int)payload[pos - 1];
             }
             throw new NotSupportedException("parameter type 0x" + type.ToString("X2") + " is not supported by this stand-in");
         }

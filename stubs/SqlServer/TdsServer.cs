@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL Server: a small TDS 7.4 server (PRELOGIN, LOGIN7, SQL batch, RPC, MARS/SMP) for System.Data.SqlClient (stubs/, not product code)
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -266,13 +267,13 @@ namespace SqlServerStandIn
             };
         }
 
-        private bool Login(Channel channel, byte[] p)
+        private bool Login(Channel channel, byte[] payload)
         {
-            int requestedPacketSize = BitConverter.ToInt32(p, 8);
-            bool integrated = (p[25] & 0x80) != 0;
-            string user = LoginString(p, 40, false);
-            string password = LoginString(p, 44, true);
-            string database = LoginString(p, 68, false);
+            int requestedPacketSize = BitConverter.ToInt32(payload, 8);
+            bool integrated = (payload[25] & 0x80) != 0;
+            string user = LoginString(payload, 40, false);
+            string password = LoginString(payload, 44, true);
+            string database = LoginString(payload, 68, false);
             if (database.Length == 0)
             {
                 database = "master";
@@ -293,22 +294,24 @@ namespace SqlServerStandIn
             _engine = new SqlEngine(_store, db);
             int packetSize = requestedPacketSize >= 512 && requestedPacketSize <= 32767 ? requestedPacketSize : 4096;
             w.EnvChange(1, db.Name, "master");
-            w.Raw(0xE3, 8, 0, 7, 5, 0x09, 0x04, 0xD0, 0x00, 0x34, 0); // ENVCHANGE: SQL collation (as Collation), no old value
+            w.Raw(0xE3, 8, 0, 7, 5); // ENVCHANGE: SQL collation, no old value
+            w.Raw(TokenWriter.Collation);
+            w.Raw(0);
             w.LoginAck();
             w.EnvChange(4, packetSize.ToString(), _packetSize.ToString());
-            w.Done(TokenWriter.DoneToken, 0, 0, 0);
+            w.Done(TokenWriter.DoneToken, TokenWriter.DoneFinal, 0, 0);
             Send(channel, w.ToArray());
             _packetSize = packetSize;
             return true;
         }
 
         // A LOGIN7 variable field: offset and length (in characters) at 'at'; passwords are obfuscated.
-        private static string LoginString(byte[] p, int at, bool password)
+        private static string LoginString(byte[] payload, int at, bool password)
         {
-            int offset = BitConverter.ToUInt16(p, at);
-            int length = BitConverter.ToUInt16(p, at + 2) * 2;
+            int offset = BitConverter.ToUInt16(payload, at);
+            int length = BitConverter.ToUInt16(payload, at + 2) * 2;
             byte[] bytes = new byte[length];
-            Buffer.BlockCopy(p, offset, bytes, 0, length);
+            Buffer.BlockCopy(payload, offset, bytes, 0, length);
             if (password)
             {
                 for (int i = 0; i < length; i++)
@@ -365,19 +368,12 @@ namespace SqlServerStandIn
         }
     }
 
-    internal enum ColumnType
-    {
-        NVarChar,
-        Int,
-        Bit
-    }
-
     internal struct Column
     {
         public readonly string Name;
-        public readonly ColumnType Type;
+        public readonly SqlDbType Type;
 
-        public Column(string name, ColumnType type)
+        public Column(string name, SqlDbType type)
         {
             Name = name;
             Type = type;
@@ -446,7 +442,7 @@ namespace SqlServerStandIn
             {
                 _w.Write((uint)0);
                 _w.Write((ushort)0x0001);
-                if (column.Type == ColumnType.NVarChar)
+                if (column.Type == SqlDbType.NVarChar)
                 {
                     _w.Write((byte)0xE7);
                     _w.Write((ushort)8000);
@@ -454,8 +450,8 @@ namespace SqlServerStandIn
                 }
                 else
                 {
-                    _w.Write(column.Type == ColumnType.Int ? (byte)0x26 : (byte)0x68);
-                    _w.Write(column.Type == ColumnType.Int ? (byte)4 : (byte)1);
+                    _w.Write(column.Type == SqlDbType.Int ? (byte)0x26 : (byte)0x68);
+                    _w.Write(column.Type == SqlDbType.Int ? (byte)4 : (byte)1);
                 }
                 BVarChar(column.Name);
             }
@@ -467,7 +463,7 @@ namespace SqlServerStandIn
             for (int i = 0; i < columns.Length; i++)
             {
                 object value = values[i];
-                if (columns[i].Type == ColumnType.NVarChar)
+                if (columns[i].Type == SqlDbType.NVarChar)
                 {
                     byte[] bytes = value == null ? null : Encoding.Unicode.GetBytes((string)value);
                     _w.Write(bytes == null ? (ushort)0xFFFF : (ushort)bytes.Length);
@@ -480,7 +476,7 @@ namespace SqlServerStandIn
                 {
                     _w.Write((byte)0);
                 }
-                else if (columns[i].Type == ColumnType.Int)
+                else if (columns[i].Type == SqlDbType.Int)
                 {
                     _w.Write((byte)4);
                     _w.Write((int)value);
