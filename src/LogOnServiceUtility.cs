@@ -78,6 +78,8 @@ namespace Installer_form_application
         private static extern UInt32
             LsaNtStatusToWinError(
             UInt32 status);
+        [DllImport("advapi32.dll")]
+        private static extern UInt32 LsaFreeMemory(IntPtr Buffer);
         [DllImport("advapi32.dll", SetLastError = true, PreserveSig = true)]
         private static extern UInt32 LsaEnumerateAccountRights(
         IntPtr PolicyHandle,
@@ -115,7 +117,8 @@ namespace Installer_form_application
             sid = Marshal.AllocHGlobal(sidSize);
             if (!LookupAccountName(string.Empty, accountName, sid, ref sidSize, domainName, ref domainNameSize, ref sidNameUse))
             {
-                retVal = GetLastError();
+                retVal = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(sid);
                 accLogonRightsErrMsg = "LookupAccountName failed: " + retVal;
                 throw new Win32Exception((int)retVal, accLogonRightsErrMsg);
             }
@@ -130,6 +133,7 @@ namespace Installer_form_application
             retVal = LsaNtStatusToWinError(resultPolicy);
             if (retVal != 0)
             {
+                Marshal.FreeHGlobal(sid);
                 accLogonRightsErrMsg = string.Format("OpenPolicy failed: {0}.", retVal);
                 throw new Win32Exception((int)retVal, accLogonRightsErrMsg);
             }
@@ -157,15 +161,15 @@ namespace Installer_form_application
                     lstRights.Add(accountRight);
                     bufferLong += Marshal.SizeOf(nativeAccountRight);
                 }
+                LsaFreeMemory(buffer);
             }
             finally
             {
                 // Close the policy handle
                 LsaClose(policyHandle);
+                // Free memory allocated for the SID
+                Marshal.FreeHGlobal(sid);
             }
-
-            // Free memory allocated for the SID
-            Marshal.FreeHGlobal(sid);
             return lstRights;
         }
 
@@ -186,7 +190,8 @@ namespace Installer_form_application
             var result = LookupAccountName(string.Empty, accountName, sid, ref sidSize, domainName, ref domainNameSize, ref sidNameUse);
             if (!result)
             {
-                retVal = GetLastError();
+                retVal = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(sid);
             }
             else
             {
@@ -216,6 +221,7 @@ namespace Installer_form_application
 
                     uint res = LsaAddAccountRights(policyHandle, sid, userRights, 1);
                     retVal = LsaNtStatusToWinError(res);
+                    Marshal.FreeHGlobal(userRights[0].Buffer);
 
                     LsaClose(policyHandle);
                 }

@@ -129,6 +129,14 @@ namespace Installer_form_application.Tests
         }
 
         [Fact]
+        public void An_error_during_the_install_shows_the_failure()
+        {
+            properties.SQLsafeOptions.InstallDirectory = string.Empty;
+
+            Assert.IsType<InstallationFailureStep>(Install(false, true, false));
+        }
+
+        [Fact]
         public void A_Dashboard_that_refuses_fails_the_install_beside_the_Backup_Agent()
         {
             properties.DashboardOptions.IDSPassword = string.Empty;

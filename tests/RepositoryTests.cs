@@ -195,12 +195,15 @@ namespace Installer_form_application.Tests
         }
 
         [Fact]
-        public void Management_service_login_is_stored_Change_reopens_it_and_Cancel_returns_to_Windows()
+        public void Management_service_login_is_stored_and_shown_again_Change_reopens_it_and_Cancel_returns_to_Windows()
         {
             var host = new StepHost(new ManagementServiceAuthStep());
             Ui.Answering(() => Ui.Click(host.Step, "radioMgmtSQlAuth"), Auth.Login("mgmt", "pw"));
             Assert.True(properties.SQLsafeOptions.ManagementService.SQLAuth);
             Assert.Equal("mgmt", properties.SQLsafeOptions.ManagementService.SQLUsername);
+            // Opened again (Back, then Next): no window but its host opens, and the login is shown
+            Assert.Single(Ui.Answering(() => host = new StepHost(new ManagementServiceAuthStep()), form => { if (form.Modal) form.Close(); }));
+            Assert.EndsWith("Username: mgmt", Ui.Find<RadioButton>(host.Step, "radioMgmtSQlAuth").Text);
             Assert.True(Ui.Find<LinkLabel>(host.Step, "buttonChange").Visible);
 
             Ui.Pressing("buttonCancel", () => Ui.ClickLink(host.Step, "buttonChange"));

@@ -42,14 +42,14 @@ namespace Installer_form_application.Common
                 {
                     localKey = Registry.LocalMachine;
                 }
-                var upgradeCodeKey = localKey.OpenSubKey(Constants.UpgradeCodeRegistryKey);
+                using var upgradeCodeKey = localKey.OpenSubKey(Constants.UpgradeCodeRegistryKey);
                 if (upgradeCodeKey == null)
                 {
                     return null;
                 }
                 foreach (string subKeyName in upgradeCodeKey.GetSubKeyNames())
                 {
-                    RegistryKey upgradeCodeEntriesKey = upgradeCodeKey.OpenSubKey(subKeyName);
+                    using RegistryKey upgradeCodeEntriesKey = upgradeCodeKey.OpenSubKey(subKeyName);
                     if (upgradeCodeEntriesKey != null && upgradeCodeEntriesKey.Name.IndexOf(updagradeCodeString, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         return upgradeCodeEntriesKey.GetValueNames();
@@ -77,9 +77,9 @@ namespace Installer_form_application.Common
                     cmd.ExecuteNonQuery();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.Error("Set Page Verify unsuccessful." + ex.Message);
             }
         }
 
@@ -117,9 +117,9 @@ namespace Installer_form_application.Common
                     result = cmd.ExecuteScalar() as string;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.Error("Get Recovery Model unsuccessful." + ex.Message);
             }
             return result;
         }
@@ -197,7 +197,7 @@ namespace Installer_form_application.Common
             string UnInstallkeyPath = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
             string softwareName, softwareVersion;
             Dictionary<string, string> installationDetails = new Dictionary<string, string>();
-            RegistryKey hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
+            using RegistryKey hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
                 (Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32));
             RegistryKey UnInstallKey = hk.OpenSubKey(UnInstallkeyPath);
             try
@@ -245,7 +245,7 @@ namespace Installer_form_application.Common
 
         public static Dictionary<string, string> getProductDetailsFromRegistry(Dictionary<string, string> installationDetails, string productName = null)
         {
-            RegistryKey hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
+            using RegistryKey hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
                 (Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32));
 
             if (string.IsNullOrWhiteSpace(productName))
@@ -253,7 +253,7 @@ namespace Installer_form_application.Common
                 productName = installationDetails["Product"];
             }
 
-            RegistryKey productSubKey = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName);
+            using RegistryKey productSubKey = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName);
             if (productSubKey != null)
             {
                 string[] valueNames = productSubKey.GetValueNames();
@@ -264,7 +264,7 @@ namespace Installer_form_application.Common
                 }
             }
 
-            RegistryKey managementService = hk.OpenSubKey(Constants.SqlSafeManagementRegistryKeyPath);
+            using RegistryKey managementService = hk.OpenSubKey(Constants.SqlSafeManagementRegistryKeyPath);
             if (managementService != null)
             {
                 installationDetails["ManagementServiceInstalled"] = Convert.ToString(true);
@@ -280,7 +280,7 @@ namespace Installer_form_application.Common
                 installationDetails["ManagementServiceInstalled"] = Convert.ToString(false);
             }
 
-            RegistryKey managementAddin = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName + "\\Management Console");
+            using RegistryKey managementAddin = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName + "\\Management Console");
 
             if (managementAddin != null)
             {
@@ -297,7 +297,7 @@ namespace Installer_form_application.Common
                 installationDetails["ManagementConsoleInstalled"] = Convert.ToString(false);
             }
 
-            RegistryKey backupAgent = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName + "\\Backup Agent");
+            using RegistryKey backupAgent = hk.OpenSubKey("SOFTWARE\\Melretro\\" + productName + "\\Backup Agent");
 
             if (backupAgent != null)
             {

@@ -19,7 +19,7 @@ namespace Installer_form_application.Helpers
 
         public void ExitApplication()
         {
-            DialogueBox dlg = new DialogueBox(Constants.ExitApplicationMessage, MessageType.Exit, this)
+            using DialogueBox dlg = new DialogueBox(Constants.ExitApplicationMessage, MessageType.Exit, this)
             {
                 StartPosition = FormStartPosition.CenterParent
             };
@@ -28,7 +28,7 @@ namespace Installer_form_application.Helpers
 
         public void ExitApplication(string message)
         {
-            DialogueBox dlg = new DialogueBox(message, MessageType.Exit, this)
+            using DialogueBox dlg = new DialogueBox(message, MessageType.Exit, this)
             {
                 StartPosition = FormStartPosition.CenterParent
             };

@@ -89,7 +89,7 @@ namespace Installer_form_application.WizardSteps
 
         private void ShowSQLAuth()
         {
-            var authScreen = new SQLAuthID(this, RepoType.XSP);
+            using var authScreen = new SQLAuthID(this, RepoType.XSP);
             authScreen.StartPosition = FormStartPosition.CenterParent;
             authScreen.ShowDialog(ParentForm);
         }

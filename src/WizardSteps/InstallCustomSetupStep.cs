@@ -827,13 +827,13 @@ namespace Installer_form_application.WizardSteps
                 this.checkBox_AgentCpomponents.Visible = !this._IsBackupAgentNew;
                 this.checkBox_AgentCpomponents.Enabled = !this._IsBackupAgentNew;
                 this.lblAgentComponents.Enabled = !this._IsBackupAgentInstalled;
-                this.pictureAgentComponentChecked.Visible = this._IsBackupAgentNew;
+                this.pictureAgentComponentChecked.Visible = !this._IsBackupAgentNew;
                 this.pictureAgentComponent.Visible = this._IsBackupAgentInstalled;
                 this.checkBox_ManagementConsole.Checked = !this._IsManagementConsoleNew;
                 this.checkBox_ManagementConsole.Visible = !this._IsManagementConsoleNew;
                 this.checkBox_ManagementConsole.Enabled = !this._IsManagementConsoleNew;
                 this.lblSafeMgmtConsole.Enabled = !this._IsManagementConsoleInstalled;
-                this.pictureManagementConsoleChecked.Visible = this._IsManagementConsoleInstalled;
+                this.pictureManagementConsoleChecked.Visible = !this._IsManagementConsoleNew;
                 this.pictureManagementConsole.Visible = this._IsManagementConsoleInstalled;
               }
               else

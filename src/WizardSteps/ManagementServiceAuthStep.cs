@@ -40,7 +40,11 @@ namespace Installer_form_application.WizardSteps
             SendCanGoBack(true);
             SendCanGoNext(true);
             radioMgmtServiceWinAuth.Text = radioMgmtServiceWinAuth.Text + properties.DashboardOptions.IDSUsername;
+            radioMgmtSQlAuth.CheckedChanged -= radioMgmtSQlAuth_CheckedChanged;
             radioMgmtSQlAuth.Checked = properties.SQLsafeOptions.ManagementService.SQLAuth;
+            radioMgmtSQlAuth.CheckedChanged += radioMgmtSQlAuth_CheckedChanged;
+            if (radioMgmtSQlAuth.Checked)
+                StoreSQLAuth(properties.SQLsafeOptions.ManagementService.SQLUsername, properties.SQLsafeOptions.ManagementService.SQLPassword, RepoType.ManagementService);
         }
 
         public void StoreSQLAuth(string username, string password, RepoType type)
@@ -77,7 +81,7 @@ namespace Installer_form_application.WizardSteps
         {
             if (radioMgmtSQlAuth.Checked)
             {
-                var authScreen = new SQLAuthID(this, RepoType.ManagementService);
+                using var authScreen = new SQLAuthID(this, RepoType.ManagementService);
                 authScreen.StartPosition = FormStartPosition.CenterParent;
                 authScreen.ShowDialog(ParentForm);
             }
@@ -122,6 +126,7 @@ namespace Installer_form_application.WizardSteps
             authScreen = new SQLAuthID(this, RepoType.ManagementService);
             authScreen.StartPosition = FormStartPosition.CenterParent;
             authScreen.ShowDialog(ParentForm);
+            authScreen.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -263,23 +263,25 @@ namespace Installer_form_application.WizardSteps
 
         private void installDashboard()
         {
-            RegistryKey rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            using RegistryKey rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
 
             try
             {
-                rk.OpenSubKey(@"SOFTWARE\Melretro\CWF");
+                rk.OpenSubKey(@"SOFTWARE\Melretro\CWF")?.Close();
             }
             catch (SecurityException se)
             {
                 Log.Error("RemoteProgress.installDashboard() : Exception: " + se.GetAllErrorMessages(true));
                 MessageBox.Show(Constants.AdminUser + " Security Exception: " + se);
                 SendClose();
+                return;
             }
             catch (Exception e)
             {
                 Log.Error("RemoteProgress.installDashboard() : Exception: " + e.GetAllErrorMessages(true));
                 MessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 SendClose();
+                return;
             }
 
             string loggingFile = "installLogs_Dashboard.log";
@@ -331,6 +333,7 @@ namespace Installer_form_application.WizardSteps
                                         MessageBoxButtons.OK,
                                         MessageBoxIcon.Error);
                         SendClose();
+                        return;
                     }
                     productArgs = @" /i C:\temp\MelretroDashboard.msi" + productArgs + dashboardArguments.ToString();
                     success = InstallationHelper.install_msi_on_remote(properties.DashboardOptions.RemoteUsername,
@@ -708,13 +711,13 @@ namespace Installer_form_application.WizardSteps
 
         private void backgroundWorkerLocal_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((bool) e.Result)
+            if (e.Error == null && (bool) e.Result)
             {
                 SendNextStep(new FinishStep());
             }
             else
             {
-                SendNextStep(new InstallationFailureStep(error));
+                SendNextStep(new InstallationFailureStep(e.Error?.Message ?? error));
             }
         }
 

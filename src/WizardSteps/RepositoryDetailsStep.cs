@@ -129,7 +129,7 @@ namespace Installer_form_application.WizardSteps
 
         private void ShowSQLAuth()
         {
-            var authScreen = new SQLAuthID(this, AuthRepoType);
+            using var authScreen = new SQLAuthID(this, AuthRepoType);
             authScreen.StartPosition = FormStartPosition.CenterParent;
             authScreen.ShowDialog(ParentForm);
         }
@@ -156,7 +156,8 @@ namespace Installer_form_application.WizardSteps
                 repository.SQLAuth, repository.SQLUsername, repository.SQLPassword, "Melretro SQL Safe");
             bool dashboardFailed = ShowDashboard && !CanConnect(dashboard.IDInstance, dashboard.IDDBName,
                 dashboard.SQLAuth, dashboard.SQLUsername, dashboard.SQLPassword, Constants.MELRETRODashboard);
-            new TestConnections(backupFailed, dashboardFailed).ShowDialog(ParentForm);
+            using var report = new TestConnections(backupFailed, dashboardFailed);
+            report.ShowDialog(ParentForm);
         }
 
         private static bool CanConnect(string instance, string database, bool sqlAuth, string user, string password, string product)

@@ -149,8 +149,8 @@ uint32_t LsaNtStatusToWinError(uint32_t status)
     }
 }
 
-/* Returns one malloc'd block (array + UTF-8 strings) that is never freed: Windows wants
- * LsaFreeMemory, which the caller never calls. Length/MaximumLength are UTF-8 byte counts. */
+/* Returns one malloc'd block (array + UTF-8 strings), which the caller frees with LsaFreeMemory.
+ * Length/MaximumLength are UTF-8 byte counts. */
 uint32_t LsaEnumerateAccountRights(void *policy, void *sid, LSA_UNICODE_STRING **rights, int32_t *count)
 {
     const char *name = sid_name(sid);
@@ -192,6 +192,8 @@ uint32_t LsaEnumerateAccountRights(void *policy, void *sid, LSA_UNICODE_STRING *
     free(found);
     return status;
 }
+
+uint32_t LsaFreeMemory(void *buffer) { free(buffer); return STATUS_SUCCESS; }
 
 /* Rights arrive as UTF-16 (Marshal.StringToHGlobalUni) with Length in bytes. */
 uint32_t LsaAddAccountRights(void *policy, void *sid, const LSA_UNICODE_STRING *rights, uint32_t count)
